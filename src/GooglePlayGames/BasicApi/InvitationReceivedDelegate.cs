@@ -1,0 +1,15 @@
+using GooglePlayGames.BasicApi.Multiplayer;
+
+namespace GooglePlayGames.BasicApi
+{
+    /// <summary>
+    /// Callback for handling invitation from notification banner.
+    /// </summary>
+    /// <param name='invitation'>
+    /// Invitation.
+    /// </param>
+    /// <param name='shouldAutoAccept'>
+    /// If set to <c>true</c> should auto accept.
+    /// </param>
+    public delegate void InvitationReceivedDelegate(Invitation invitation, bool shouldAutoAccept);
+}
