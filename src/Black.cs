@@ -3,10 +3,6 @@ using UnityEngine;
 /*퓨레미트랩 연산을 체크하는 클래스*/
 public class Black : Trap
 { 
-		/// <summary>
-		/// This private field hides Trap.isUsed; SetCombo on other traps reads the inherited field.
-		/// </summary>
-		private bool isUsed;
 		private bool inArea;					//범위 안에 들어왔는지 확인하는 플레그 변수
 		public Vector3 defaultSize;
 	

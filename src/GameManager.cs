@@ -539,13 +539,13 @@ public class GameManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Cut coroutines are started by number ("ShowCutAction1" or "ShowCutAction2") with the cut
-	/// image name as the argument.
+	/// Cut coroutines are started and stopped by number ("ShowCutAction1" or "ShowCutAction2")
+	/// with the cut image name as the argument.
 	/// </summary>
 	public void ShowCut(string cutName, int cutNum){
 		
 		if(prevName != null){	
-			StopCoroutine("ShowCutAction"+cutName);
+			StopCoroutine("ShowCutAction"+cutNum);
 		}
 		prevName = cutName;
 		StartCoroutine("ShowCutAction"+cutNum, cutName);
@@ -1359,7 +1359,7 @@ public class GameManager : MonoBehaviour {
 				
 				// The delta is scaled to a 1080-wide screen so the turn threshold below is the
 				// same on every device.
-				touchDelta *= (Screen.width/1080f);
+				touchDelta *= (1080f/Screen.width);
 				//터치 방향을 현재의 상하좌우로 대체
 				newMoveDir = Vector2.zero;
 				// A tie, including a zero delta, resolves to the y axis, and a zero y counts as
@@ -2349,6 +2349,7 @@ public class GameManager : MonoBehaviour {
 				pauseMenu.transform.Find("MultiReplayButton").gameObject.SetActive(false);
 			}
 		}
+		isPause = true;
 		Time.timeScale = 0;
 	}
 	
@@ -2364,6 +2365,7 @@ public class GameManager : MonoBehaviour {
 		}
 		pauseMenuMake.SetActive(false);
 		pauseMenu.SetActive(false);
+		isPause = false;
 		Time.timeScale = 1;
 	}
 	
@@ -2790,8 +2792,8 @@ public class GameManager : MonoBehaviour {
 					if(mgr.stageNum.Equals(stageNum)){
 						isNewRecord = false;
 						
-						if(float.Parse((string)tmpTable["recordTime"]) >= ((float) LimitTime - calcTime)){
-							recordTime = string.Format("{0:0.000}", ((float) LimitTime - calcTime) );
+						if(float.Parse((string)tmpTable["recordTime"]) >= mgr.clearTime){
+							recordTime = string.Format("{0:0.000}", mgr.clearTime );
 							GameData.SingleRecordList[i]["recordTime"] = recordTime;
 							break;
 						}
@@ -2800,7 +2802,7 @@ public class GameManager : MonoBehaviour {
 				
 				if(isNewRecord){
 					//첫 기록
-					recordTime = string.Format("{0:0.000}",((float)LimitTime - calcTime) );
+					recordTime = string.Format("{0:0.000}",mgr.clearTime );
 					tmpTable = new Hashtable();
 					tmpTable.Add("stageNum", mgr.stageNum);
 					tmpTable.Add("recordTime", recordTime);

@@ -159,6 +159,7 @@ public class MakeManager : MonoBehaviour {
 		mapGroup.transform.localScale = Vector3.one;
 		// 5. 맵 스케일 초기화
 		mapScale = GameObject.Find("MapScale").transform;
+		line = GameObject.Find("Line").transform;
 
 		// 6. 스테이지 숫자 라벨
 		stageNumLabel = GameObject.Find("StageNum").GetComponentInChildren<UILabel>();
@@ -857,7 +858,7 @@ public class MakeManager : MonoBehaviour {
 			Vector3 tmpMapPos = new Vector3 (touch1.deltaPosition.x, touch1.deltaPosition.y, 1);
 			// touch.deltaPosition.x가 갖는 값 = 현재 촬영되는 ViewPort에 비례해서 생성됨. 즉, 하나의 아이폰5s 핸드폰이 보이는 폭 320에 대해서만 touch.deltaPosition이 계산되며
 			// 우리가 만들어진 1024의 길이를 가진 카메라에 그 변화량을 키워주기 위하여 화면 폭에 대한 비율을 곱해주었다.
-			tmpMapPos *= 3240/Screen.width;
+			tmpMapPos *= 3240f/Screen.width;
 			
 			tmpMapPos = camTr.localPosition - tmpMapPos;
 			
@@ -997,8 +998,18 @@ public class MakeManager : MonoBehaviour {
 		}
 	}
 	
+	/// <summary>
+	/// Shows zoomMapAmount cells across the 1024-unit view from the start corner, with the line
+	/// overlay hidden; MoveMap then pans by moveMapAmount cells.
+	/// </summary>
 	void Zoom() {
-
+		isZoom = true;
+		moveMapX = 0;
+		moveMapY = 0;
+		zoomRatio = 1024f / (32 * zoomMapAmount);
+		line.gameObject.SetActive(false);
+		mapGroup.transform.localScale = new Vector3(zoomRatio, zoomRatio, 1);
+		mapGroup.transform.localPosition = new Vector3(-512 + 16 * zoomRatio, -512 + 16 * zoomRatio, 0);
 	}
 	
 	void MoveMap (GameObject btn) {
@@ -1544,56 +1555,18 @@ public class MakeManager : MonoBehaviour {
 		string[] mapArr = str.Split(new Char[] {'/'});
 		string mapStr = mapArr[1];
 
-		// 트랩 타일 갯수 (이전 갯수)
-		int curTrap = 0;
-
-		// 1. 우선 백그라운드 - 문자열과 같이 색깔 옮기기
-		
-		// 2. 출구 옮기고 출구에 해당하는 곳 
-		
-		// 3. 트랩 옮기고 트랩에 해당하는 곳
-		
-		// 크기만큼 체크하기
-		
-		char c;
-		int x = 0;
-		for (int i=0 ; i<tileCount ; i++) {
-			for (int j=0 ; j<tileCount ; j++) {
-				c = mapStr[i*tileCount+j+x];
-				if (c >= 'A' && c <= 'Z') {
-					j--;
-					x++;
-					
-					if (trapObjs[i,j] == null) {
-						trapObjs[i, j] = Instantiate(trapTile) as GameObject;
-						trapObjs[i, j].transform.parent = mapGroup.transform;
-						trapObjs[i, j].transform.localScale = tileScale;
-						
-						tmpPos.x = left + i * width;
-						tmpPos.y = top + j * width;
-						trapObjs[i, j].transform.localPosition = tmpPos;
-					}
-					
-					trapInfo[i,j] = c;
-					trapObjs[i,j].SetActive(true);
-					sprite = trapObjs[i, j].GetComponent<UISprite>();
-					sprite.spriteName = MazeUtil.CharToName(c);
-					
-				}  else {
-					mapInfo[i, j] = c;
-					sprite = tileObjs[i, j].GetComponent<UISprite>();
-					sprite.spriteName = MazeUtil.CharToName(mapInfo[i,j]);
-					if (c < '0') {
-						tmpPos.x = left + i * width;
-						tmpPos.y = top + j * width;
-						endPointX = i;
-						endPointY = j;
-						endPoint.transform.localPosition = tmpPos;
-					}
-					
-				}
+		// The line holds what SetNewMap reads, so it is shown the same way: traps on the cell
+		// before them and the exit shifted back by 15. Trap letters take no cell, so the size is
+		// the square root of the cell count.
+		int cellCount = 0;
+		for (int i=0 ; i<mapStr.Length ; i++) {
+			if (mapStr[i] < 'A' || mapStr[i] > 'Z') {
+				cellCount++;
 			}
 		}
+		int size = Mathf.RoundToInt(Mathf.Sqrt(cellCount));
+		mgr.mapName = mapArr[0];
+		SetNewMap(size, size, false, mapStr);
 	}
 	
 	void GoMain() {

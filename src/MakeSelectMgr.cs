@@ -593,10 +593,10 @@ public class MakeSelectMgr : MonoBehaviour {
                 else {
                     pvMessage = "Purchase Completed.";
                 }
-                // The UI slots and the list are added first, then the counter is raised.
+                // The counter is raised first, so AddMapSlot's DraggableControl sees the new count.
                 // AddMapSlot counts from the list, not from mapSlotCnt.
-                AddMapSlot(itemCount);
                 GameData.mapSlotCnt += itemCount;
+                AddMapSlot(itemCount);
                 int tmpSlotCnt = GameData.mapSlotCnt;
                 mgr.TotalAchievementCheck("MapSlot", tmpSlotCnt.ToString());
             }

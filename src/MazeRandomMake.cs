@@ -78,6 +78,21 @@ public partial class MazeRandomMake : MonoBehaviour {
 	    VisitCell(firstX, firstY);
 	}
 
+	/// <summary>
+	/// Recursive backtracker: marks the cell visited, then carves into each unvisited neighbour in
+	/// random order, removing the shared wall on both sides.
+	/// </summary>
+	void VisitCell (int x, int y)
+	{
+		this[x, y] |= CellState.Visited;
+		foreach (RemoveWallAction p in Shuffle(GetNeighbours(new Vector2(x, y)), _rng).Where(n => (this[(int)n.Neighbour.x, (int)n.Neighbour.y] & CellState.Visited) == 0))
+		{
+			this[x, y] -= p.Wall;
+			this[(int)p.Neighbour.x, (int)p.Neighbour.y] -= OppositeWall(p.Wall);
+			VisitCell((int)p.Neighbour.x, (int)p.Neighbour.y);
+		}
+	}
+
 	public CellState this[int x, int y]
 	{
 	    get { return _cells[x, y]; } 

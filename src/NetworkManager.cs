@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 public class NetworkManager {
 																// 네트워킹 매니저 
-	string defaultUrl = "http://203.0.113.10";					// 기본url
+	string defaultUrl = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://203.0.113.10";					// 기본url
 	
 	public UnityEngine.WWW POST( string parameter, Dictionary<string, string> dicData ) {
 

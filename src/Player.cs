@@ -158,7 +158,7 @@ public class Player : MonoBehaviour {
 		isStop = false;
 		if( isUP ) {
 			transform.localEulerAngles = Vector3.zero;
-			fishAni.localEulerAngles = Vector3.one;
+			fishAni.localEulerAngles = Vector3.zero;
 			ani.SetTrigger("idle_up");
 		}
 		else{
@@ -273,6 +273,7 @@ public class Player : MonoBehaviour {
 				calcTime = gameMgr.LimitTime + 10.0f - gameMgr.calcTime;
 			}
 			
+			mgr.clearTime = calcTime;
 			mgr.SingleRecord(mgr.stageNum, calcTime);
 		}
 		else if( mgr.gameMode.Equals(Manager.GameMode.MAKE) ) {
@@ -318,6 +319,9 @@ public class Player : MonoBehaviour {
 	}
 	
 	void OnTriggerStay2D ( Collider2D coll ){
+		if( coll.CompareTag("EndPoint") && !gameMgr.isEnd ) {
+			ClearGame();
+		}
 		if( coll.CompareTag("IceTile") ) {
 			if( gameMgr.forwardBrick ) {
 				gameMgr.ableControl = true;

@@ -68,9 +68,8 @@ public class SingleManager : MonoBehaviour
 
 				if (touch1.phase.Equals (TouchPhase.Moved)) {
 						Vector3 sum = new Vector3 (touch1.deltaPosition.x, touch1.deltaPosition.y, 1);
-						// Integer division: a 1080-wide screen gives 5, 1440 gives 3, and widths
-						// over 5400 give 0, which stops scrolling.
-						sum *= (5400 / Screen.width);		//1080기준을 맞추기 위한 수치
+						// A 1080-wide screen gives 5, 1440 gives 3.75.
+						sum *= (5400f / Screen.width);		//1080기준을 맞추기 위한 수치
 
 						sum.x = 0;
 						sum.z = 0;

@@ -493,7 +493,7 @@ public class Slow : Trap
                             case TrapType.COBWEB:
                                 player.TrapSlow(slowAmount, slowTime, 1);
                                 // The cobweb is handed to the player, not destroyed.
-                                player.TrapSpider(3, nextComboTrap.GetComponent<Spider>(), 1);
+                                player.TrapSpider(3, nextComboTrap.GetComponent<Spider>(), 2);
                                 break;
                         }
 

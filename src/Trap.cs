@@ -42,7 +42,7 @@ public class Trap : MonoBehaviour
 
 		/// <summary>
 		/// Looks up to two cells away for an unused trap to chain with: first away from the player,
-		/// then both sides, then toward decreasing x or y. Links it as nextComboTrap, arms it for 3
+		/// then both sides, then toward the player. Links it as nextComboTrap, arms it for 3
 		/// seconds and returns its type, or NONE.
 		/// </summary>
 		public TrapType SetCombo ()
@@ -93,6 +93,9 @@ public class Trap : MonoBehaviour
 						}
 				}
 
+				int firstX = addX;
+				int firstY = addY;
+
 				if (upDownTrap == null) {
 						addX = Mathf.Abs (addX);
 						addY = Mathf.Abs (addY);
@@ -141,10 +144,9 @@ public class Trap : MonoBehaviour
 				}
 
 				if (upDownTrap == null) {
-						// Both offsets are already non-negative here, so this pass always scans
-						// toward decreasing x or y.
-						addX = Mathf.Abs (addX);
-						addY = Mathf.Abs (addY);
+						// The first pass's offsets, so this pass scans toward the player.
+						addX = firstX;
+						addY = firstY;
 
 						for (int i = 1; i < 3; i++) {
 								int tmpX = x - (addX * i);

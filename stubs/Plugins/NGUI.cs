@@ -1,0 +1,183 @@
+// Stand-in for the NGUI 2.x plug-in: the UI* widgets and helpers the game's scripts use, without drawing.
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>Base of the drawn widgets: a colour whose alpha is also exposed on its own.</summary>
+public abstract class UIWidget : MonoBehaviour
+{
+	public Color color = Color.white;
+
+	public float alpha
+	{
+		get { return color.a; }
+		set { Color c = color; c.a = value; color = c; }
+	}
+
+	/// <summary>NGUI resizes the widget to its source pixels; nothing is drawn here.</summary>
+	public virtual void MakePixelPerfect() { }
+}
+
+public class UILabel : UIWidget
+{
+	public string text = string.Empty;
+}
+
+public class UISprite : UIWidget
+{
+	public string spriteName = string.Empty;
+}
+
+/// <summary>
+/// Sends functionName to target (its own object when target is null) with its own GameObject as the
+/// argument. The host clicks it with SendMessage("OnClick"), as NGUI's UICamera does.
+/// </summary>
+public class UIButtonMessage : MonoBehaviour
+{
+	public enum Trigger { OnClick, OnMouseOver, OnMouseOut, OnPress, OnRelease, OnDoubleClick }
+
+	public GameObject target;
+	public string functionName;
+	public Trigger trigger = Trigger.OnClick;
+	public bool includeChildren = false;
+
+	void OnClick() { if (enabled && trigger == Trigger.OnClick) Send(); }
+
+	void OnDoubleClick() { if (enabled && trigger == Trigger.OnDoubleClick) Send(); }
+
+	void OnHover(bool isOver)
+	{
+		if (enabled && ((isOver && trigger == Trigger.OnMouseOver) || (!isOver && trigger == Trigger.OnMouseOut))) Send();
+	}
+
+	void OnPress(bool isPressed)
+	{
+		if (enabled && ((isPressed && trigger == Trigger.OnPress) || (!isPressed && trigger == Trigger.OnRelease))) Send();
+	}
+
+	void Send()
+	{
+		if (string.IsNullOrEmpty(functionName)) return;
+		if (target == null) target = gameObject;
+
+		if (includeChildren)
+		{
+			List<Transform> all = new List<Transform>();
+			Collect(target.transform, all);
+			foreach (Transform t in all)
+				t.gameObject.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+		}
+		else
+		{
+			target.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+		}
+	}
+
+	static void Collect(Transform t, List<Transform> all)
+	{
+		all.Add(t);
+		for (int i = 0; i < t.childCount; i++) Collect(t.GetChild(i), all);
+	}
+}
+
+/// <summary>Lays its children out in cells, in child order, when repositionNow is set (checked each Update) and at Start.</summary>
+public class UIGrid : MonoBehaviour
+{
+	public enum Arrangement { Horizontal, Vertical }
+
+	public Arrangement arrangement = Arrangement.Horizontal;
+	public int maxPerLine = 0;
+	public float cellWidth = 200f;
+	public float cellHeight = 200f;
+	public bool repositionNow = false;
+	public bool hideInactive = true;
+
+	void Start() { Reposition(); }
+
+	void Update()
+	{
+		if (repositionNow)
+		{
+			repositionNow = false;
+			Reposition();
+		}
+	}
+
+	public void Reposition()
+	{
+		Transform myTrans = transform;
+		int x = 0;
+		int y = 0;
+		for (int i = 0; i < myTrans.childCount; i++)
+		{
+			Transform t = myTrans.GetChild(i);
+			if (hideInactive && !t.gameObject.activeSelf) continue;
+
+			float depth = t.localPosition.z;
+			t.localPosition = (arrangement == Arrangement.Horizontal)
+				? new Vector3(cellWidth * x, cellHeight * -y, depth)
+				: new Vector3(cellWidth * y, cellHeight * -x, depth);
+
+			if (++x >= maxPerLine && maxPerLine > 0)
+			{
+				x = 0;
+				++y;
+			}
+		}
+	}
+}
+
+/// <summary>A scrollable panel; dragging is not simulated.</summary>
+public class UIDraggablePanel : MonoBehaviour
+{
+	public void ResetPosition() { }
+}
+
+/// <summary>Forwards drags on its object to a draggable panel.</summary>
+public class UIDragPanelContents : MonoBehaviour
+{
+	public UIDraggablePanel draggablePanel;
+}
+
+/// <summary>
+/// A drop-down list. Setting selection to a new value sends functionName with that value to
+/// eventReceiver; nothing else happens.
+/// </summary>
+public class UIPopupList : MonoBehaviour
+{
+	public List<string> items = new List<string>();
+	public GameObject eventReceiver;
+	public string functionName = "OnSelectionChange";
+
+	string mSelectedItem;
+
+	public string selection
+	{
+		get { return mSelectedItem; }
+		set
+		{
+			if (mSelectedItem != value)
+			{
+				mSelectedItem = value;
+				if (eventReceiver != null && !string.IsNullOrEmpty(functionName))
+					eventReceiver.SendMessage(functionName, mSelectedItem, SendMessageOptions.DontRequireReceiver);
+			}
+		}
+	}
+}
+
+public class UISlider : MonoBehaviour
+{
+	public float sliderValue = 1f;
+}
+
+/// <summary>Plays a sprite's frames while enabled; no frames are drawn here.</summary>
+public class UISpriteAnimation : MonoBehaviour
+{
+}
+
+/// <summary>NGUI's input camera. Its state stays at the defaults unless the host sets it.</summary>
+public class UICamera : MonoBehaviour
+{
+	/// <summary>The UI object under the pointer, or null when the pointer is over no UI.</summary>
+	public static GameObject hoveredObject;
+}

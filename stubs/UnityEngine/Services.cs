@@ -1,0 +1,249 @@
+// Stand-in for UnityEngine: Time, Input, Screen, Application, PlayerPrefs, Resources, Debug, Social, SystemInfo.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+    /// <summary>Simulated time; EngineLoop advances it by a fixed step each frame.</summary>
+    public static class Time
+    {
+        internal static double timeD, levelD;
+        static float scale = 1f;
+
+        public static float deltaTime { get; private set; } = 1f / 60f;
+        public static float smoothDeltaTime => deltaTime;
+        public static float time => (float)timeD;
+        public static float timeSinceLevelLoad => (float)levelD;
+        public static int frameCount { get; private set; }
+
+        public static float timeScale
+        {
+            get => scale;
+            set => scale = Math.Max(0f, value);
+        }
+
+        internal static void BeginFrame(float frameTime)
+        {
+            frameCount++;
+            deltaTime = frameTime * scale;
+            timeD += deltaTime;
+            levelD += deltaTime;
+        }
+
+        internal static void Reset()
+        {
+            timeD = levelD = 0;
+            scale = 1f;
+            frameCount = 0;
+            deltaTime = EngineLoop.FrameTime;
+        }
+    }
+
+    public enum TouchPhase
+    {
+        Began,
+        Moved,
+        Stationary,
+        Ended,
+        Canceled,
+    }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public float deltaTime { get; set; }
+        public int tapCount { get; set; }
+        public TouchPhase phase { get; set; }
+    }
+
+    /// <summary>
+    /// Touches and mouse as the host sets them. What is set between frames takes effect at the
+    /// start of the next frame and stays until changed. As on a phone, the first touch also
+    /// drives the mouse (position and button 0) unless simulateMouseWithTouches is off.
+    /// </summary>
+    public static class Input
+    {
+        static Touch[] touchesNow = new Touch[0], touchesNext = new Touch[0];
+        static Vector3 mouseNow, mouseNext;
+        static bool pressedNow, pressedBefore, pressedNext;
+
+        public static bool simulateMouseWithTouches = true;
+
+        public static void SetTouches(params Touch[] touches)
+        {
+            touchesNext = (Touch[])(touches ?? new Touch[0]).Clone();
+            if (simulateMouseWithTouches && touchesNext.Length > 0)
+            {
+                mouseNext = touchesNext[0].position;
+                pressedNext = touchesNext[0].phase != TouchPhase.Ended && touchesNext[0].phase != TouchPhase.Canceled;
+            }
+            else if (simulateMouseWithTouches) pressedNext = false;
+        }
+
+        public static void ClearTouches() => SetTouches();
+
+        public static void SetMouse(Vector3 position, bool pressed)
+        {
+            mouseNext = position;
+            pressedNext = pressed;
+        }
+
+        internal static void BeginFrame()
+        {
+            touchesNow = touchesNext;
+            mouseNow = mouseNext;
+            pressedBefore = pressedNow;
+            pressedNow = pressedNext;
+        }
+
+        internal static void Reset()
+        {
+            touchesNow = touchesNext = new Touch[0];
+            mouseNow = mouseNext = Vector3.zero;
+            pressedNow = pressedBefore = pressedNext = false;
+            simulateMouseWithTouches = true;
+        }
+
+        public static int touchCount => touchesNow.Length;
+        public static Touch[] touches => (Touch[])touchesNow.Clone();
+        public static Touch GetTouch(int index) => touchesNow[index];
+
+        public static Vector3 mousePosition => mouseNow;
+        public static bool GetMouseButton(int button) => button == 0 && pressedNow;
+        public static bool GetMouseButtonDown(int button) => button == 0 && pressedNow && !pressedBefore;
+        public static bool GetMouseButtonUp(int button) => button == 0 && !pressedNow && pressedBefore;
+    }
+
+    public static class Screen
+    {
+        public static int width { get; private set; } = 1080;
+        public static int height { get; private set; } = 1920;
+
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Screen.width = width;
+            Screen.height = height;
+        }
+    }
+
+    public enum SystemLanguage
+    {
+        English = 10,
+        Korean = 23,
+        Unknown = 42,
+    }
+
+    public static class Application
+    {
+        static string dataPath = Path.Combine(Path.GetTempPath(), "UnityStandIn", "persistentData");
+
+        /// <summary>Queued; done at the end of the frame (see EngineLoop).</summary>
+        public static void LoadLevel(string name) => Scene.RequestLoad(name);
+
+        public static string loadedLevelName { get; internal set; } = "";
+
+        /// <summary>Folder for the game's files; created when read. The host may point it elsewhere.</summary>
+        public static string persistentDataPath
+        {
+            get
+            {
+                Directory.CreateDirectory(dataPath);
+                return dataPath;
+            }
+            set => dataPath = value;
+        }
+
+        /// <summary>English unless the host sets it.</summary>
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+    }
+
+    /// <summary>In-memory preferences.</summary>
+    public static class PlayerPrefs
+    {
+        static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        public static void SetString(string key, string value) => values[key] = value ?? "";
+        public static void SetInt(string key, int value) => values[key] = value;
+
+        public static string GetString(string key, string defaultValue = "") =>
+            values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
+
+        public static int GetInt(string key, int defaultValue = 0) =>
+            values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
+
+        public static void DeleteAll() => values.Clear();
+    }
+
+    /// <summary>Assets by path, as the host registers them.</summary>
+    public static class Resources
+    {
+        static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
+
+        public static void Register(string path, Object asset) => assets[path] = asset;
+
+        public static Object Load(string path)
+        {
+            if (assets.TryGetValue(path, out var asset) && asset) return asset;
+            Debug.LogWarning("Resources.Load: nothing registered at '" + path + "'");
+            return null;
+        }
+
+        public static T Load<T>(string path) where T : Object => Load(path) as T;
+
+        internal static void Clear() => assets.Clear();
+    }
+
+    /// <summary>Prints to the console, one entry per call; Logged lets tests watch.</summary>
+    public static class Debug
+    {
+        public static event Action<string> Logged;
+
+        static void Write(string line)
+        {
+            Console.Out.WriteLine(line);
+            Logged?.Invoke(line);
+        }
+
+        static string Text(object message) => message == null ? "Null" : message.ToString();
+
+        public static void Log(object message) => Write(Text(message));
+        public static void Log(object message, Object context) => Write(Text(message));
+        public static void LogWarning(object message) => Write("[Warning] " + Text(message));
+        public static void LogWarning(object message, Object context) => Write("[Warning] " + Text(message));
+        public static void LogError(object message) => Write("[Error] " + Text(message));
+        public static void LogError(object message, Object context) => Write("[Error] " + Text(message));
+
+        /// <summary>The exception with its stack, minus the reflection frames of the engine's calls.</summary>
+        public static void LogException(Exception exception)
+        {
+            var lines = new List<string>();
+            foreach (string line in exception.ToString().Split('\n'))
+                if (!line.TrimStart().StartsWith("at System.Reflection.")) lines.Add(line.TrimEnd('\r'));
+            Write("[Error] " + string.Join(Environment.NewLine, lines));
+        }
+    }
+
+    /// <summary>Achievements stand-in: reports are logged and always succeed.</summary>
+    public static class Social
+    {
+        public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
+        {
+            Debug.Log("[Social.ReportProgress] " + achievementID + " " + progress);
+            callback?.Invoke(true);
+        }
+    }
+
+    public static class SystemInfo
+    {
+        static readonly string deviceId =
+            Environment.GetEnvironmentVariable("DEVICE_ID") is string id && id.Length > 0
+                ? id
+                : Guid.NewGuid().ToString("N");
+
+        /// <summary>Fixed for the process; the DEVICE_ID environment variable overrides it.</summary>
+        public static string deviceUniqueIdentifier => deviceId;
+    }
+}
