@@ -27,7 +27,7 @@ namespace Host
 				return "";
 			case "click":
 				Find(w[1]).SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-				EngineLoop.Step();
+				EngineLoop.Run(0.1f);
 				return "";
 			case "send":
 				Find(w[1]).SendMessage(w[2].Split(' ')[0], w[2].Contains(' ') ? w[2].Substring(w[2].IndexOf(' ') + 1) : null);

@@ -15,12 +15,13 @@ namespace Host
 				Resources.Register(clip, new AudioClip { name = clip });
 			}
 
-			// Play: the grid. A wall's circle blocks the movement raycasts on layer 8.
+			// Play: the grid. A wall's circle blocks the movement raycasts on layer 8; with this
+			// radius the 0.08 ray ahead stops the cat on the centre of the cell before the wall.
 			GameObject gameTile = Obj("gameTile", null);
 			gameTile.tag = "MapTile";
 			gameTile.layer = 8;
 			CircleCollider2D circle = gameTile.AddComponent<CircleCollider2D>();
-			circle.radius = 0.5f;
+			circle.radius = 0.38f;
 			circle.enabled = false;
 			gameTile.AddComponent<Tile>();
 			Sprite("sprite", gameTile);

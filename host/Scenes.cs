@@ -58,13 +58,18 @@ namespace Host
 		{
 			GameObject gm = Obj("GameManager", null);
 
-			// The map, seen by the main camera that Player moves (CharCam).
+			// The map, seen by the main camera that Player moves in its rig's plane (CharCam).
 			GameObject mapRoot = Root("MapRoot", 0);
-			Camera charCam = Cam("CharCam", mapRoot, true);
-			charCam.transform.localPosition = new Vector3(0, 0, -100);
+			GameObject rig = Obj("CamRig", mapRoot);
+			rig.transform.localPosition = new Vector3(0, 0, -100);
+			Camera charCam = Cam("CharCam", rig, true);
+			charCam.transform.localPosition = Vector3.zero;
 			GameObject map = Obj("Map", mapRoot);
 			foreach (string wall in new[] { "leftWall", "rightWall", "topWall", "bottomWall" }) {
-				Sprite(wall, map, "wall");
+				GameObject border = Sprite(wall, map, "wall");
+				border.tag = "MapTile";
+				border.layer = 8;
+				border.AddComponent<BoxCollider2D>().size = Vector2.one;
 			}
 
 			// The UI, seen by its own camera, away from the map.

@@ -685,6 +685,12 @@ namespace GameServer
 					foreach (JsonElement f in pe.GetProperty("friends").EnumerateArray()) {
 						p.Friends.Add(f.GetString());
 					}
+					JsonElement single;
+					if (pe.TryGetProperty("single", out single)) {
+						foreach (JsonProperty rec in single.EnumerateObject()) {
+							p.SingleRecords[int.Parse(rec.Name)] = rec.Value.GetInt32();
+						}
+					}
 					players[p.Uid] = p;
 					int slot = 0;
 					foreach (JsonElement me in pe.GetProperty("maps").EnumerateArray()) {

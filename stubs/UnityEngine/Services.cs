@@ -238,12 +238,10 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        static readonly string deviceId =
-            Environment.GetEnvironmentVariable("DEVICE_ID") is string id && id.Length > 0
-                ? id
-                : Guid.NewGuid().ToString("N");
+        static readonly string deviceId = Guid.NewGuid().ToString("N");
 
         /// <summary>Fixed for the process; the DEVICE_ID environment variable overrides it.</summary>
-        public static string deviceUniqueIdentifier => deviceId;
+        public static string deviceUniqueIdentifier =>
+            Environment.GetEnvironmentVariable("DEVICE_ID") is string id && id.Length > 0 ? id : deviceId;
     }
 }
