@@ -23,7 +23,7 @@ namespace Tests
 			Assert.Equal('a', gm.mapInfo[1, 1]);
 			Assert.Equal('0', gm.mapInfo[3, 0]);
 			Assert.Equal(new Vector3(96, 0, 0), GameObject.Find("endPoint(Clone)").transform.localPosition);
-			Assert.Equal("X 1", Find("bottomBack/MarshCount").GetComponent<UILabel>().text);
+			Assert.Equal("X 1", gm.bottomBack.transform.Find("MarshCount").GetComponent<UILabel>().text);
 		}
 
 		[Fact]
