@@ -117,6 +117,22 @@ namespace Tests
 		}
 
 		[Fact]
+		public void NapalmFireFailsTheCatItReaches()
+		{
+			Login();
+			GameManager gm = Play(new MapText().Row(0, 0, 12).Set(6, 0, "0A").Set(12, 0, "!").ToString());
+
+			// The cat walks into the blast's reach and stops; the fire spreads after the blinks.
+			Commands.Drag(30, 0, 0.8f);
+			Assert.True(gm.trapObjs[6, 0].GetComponent<Trap>().isUsed);
+			Assert.False(gm.isEnd);
+			Cmd("wait 2.5");
+			Assert.True(gm.isEnd);
+			Assert.NotNull(Find("EndGame/Fail"));
+			Assert.Contains(Object.FindObjectsOfType<Fire>(), f => f.isBurning);
+		}
+
+		[Fact]
 		public void PathFindStaysInItsWindowAndSaysWhenThereIsNoPath()
 		{
 			Login();
