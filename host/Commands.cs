@@ -97,16 +97,14 @@ namespace Host
 			Input.ClearTouches();
 		}
 
-		/// <summary>One finger held still at a screen point, then lifted; the mouse button follows it.</summary>
+		/// <summary>One finger held still at a screen point, then lifted.</summary>
 		public static void Press(float x, float y, float seconds)
 		{
 			Vector2 pos = new Vector2(x, y);
-			Input.SetMouse(pos, true);
 			Touch(pos, Vector2.zero, TouchPhase.Began, 1);
 			for (float t = 0; t < seconds; t += EngineLoop.FrameTime) {
 				Touch(pos, Vector2.zero, TouchPhase.Stationary, 1);
 			}
-			Input.SetMouse(pos, false);
 			Touch(pos, Vector2.zero, TouchPhase.Ended, 1);
 			Input.ClearTouches();
 		}

@@ -252,17 +252,22 @@ namespace Host
 			mm.AddComponent<MazeRandomMake>();
 		}
 
+		/// <summary>The UI root of a menu scene: its camera, the token count that Manager writes, the way back to Main.</summary>
+		static GameObject MenuRoot(GameObject script)
+		{
+			GameObject ui = Root("UI Root", 0);
+			Cam("Camera", ui, true);
+			Label("TokenLabel", Button("TokenGroup", ui, GameObject.Find("Manager"), "", 300, 900));
+			Button("GoMainButton", ui, script, "GoMain", -400, 900);
+			return ui;
+		}
+
 		static void MakeSelect()
 		{
 			GameObject sel = Obj("MakeSelectMgr", null);
-			GameObject mgrObj = GameObject.Find("Manager");
-
-			GameObject ui = Root("UI Root", 0);
-			Cam("Camera", ui, true);
-			Label("TokenLabel", Button("TokenGroup", ui, mgrObj, "", 300, 900));
+			GameObject ui = MenuRoot(sel);
 			Label("JouleLabel", ui);
 			Label("GradeLabel", ui);
-			Button("GoMainButton", ui, sel, "GoMain", -400, 900);
 			Button("RecentSaveButton", ui, sel, "OpenRecentSaveBtn", 0, -800);
 			Button("ShopButton", ui, sel, "PupupOpen", 400, -800);
 
@@ -305,12 +310,7 @@ namespace Host
 		static void Custom()
 		{
 			GameObject cm = Obj("CustomManager", null);
-			GameObject mgrObj = GameObject.Find("Manager");
-
-			GameObject ui = Root("UI Root", 0);
-			Cam("Camera", ui, true);
-			Label("TokenLabel", Button("TokenGroup", ui, mgrObj, "", 300, 900));
-			Button("GoMainButton", ui, cm, "GoMain", -400, 900);
+			GameObject ui = MenuRoot(cm);
 			Sprite("Sprite", Obj("ListBox", ui)).AddComponent<UIDragPanelContents>();
 
 			GameObject listPanel = Obj("ListPanel", ui);

@@ -129,7 +129,6 @@ public class UIGrid : MonoBehaviour
 /// <summary>A scrollable panel; dragging is not simulated.</summary>
 public class UIDraggablePanel : MonoBehaviour
 {
-	public void ResetPosition() { }
 }
 
 /// <summary>Forwards drags on its object to a draggable panel.</summary>

@@ -34,7 +34,6 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) =>
             Scene.StopCoroutines(this, c => c.methodName == methodName);
 
-        public void StopAllCoroutines() => Scene.StopCoroutines(this, c => true);
 
         public static void print(object message) => Debug.Log(message);
     }

@@ -60,9 +60,9 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Touches and mouse as the host sets them. What is set between frames takes effect at the
-    /// start of the next frame and stays until changed. As on a phone, the first touch also
-    /// drives the mouse (position and button 0) unless simulateMouseWithTouches is off.
+    /// Touches as the host sets them. What is set between frames takes effect at the start of the
+    /// next frame and stays until changed. As on a phone, the first touch also drives the mouse
+    /// (position and button 0).
     /// </summary>
     public static class Input
     {
@@ -70,26 +70,18 @@ namespace UnityEngine
         static Vector3 mouseNow, mouseNext;
         static bool pressedNow, pressedBefore, pressedNext;
 
-        public static bool simulateMouseWithTouches = true;
-
         public static void SetTouches(params Touch[] touches)
         {
             touchesNext = (Touch[])(touches ?? new Touch[0]).Clone();
-            if (simulateMouseWithTouches && touchesNext.Length > 0)
+            if (touchesNext.Length > 0)
             {
                 mouseNext = touchesNext[0].position;
                 pressedNext = touchesNext[0].phase != TouchPhase.Ended && touchesNext[0].phase != TouchPhase.Canceled;
             }
-            else if (simulateMouseWithTouches) pressedNext = false;
+            else pressedNext = false;
         }
 
         public static void ClearTouches() => SetTouches();
-
-        public static void SetMouse(Vector3 position, bool pressed)
-        {
-            mouseNext = position;
-            pressedNext = pressed;
-        }
 
         internal static void BeginFrame()
         {
@@ -104,7 +96,6 @@ namespace UnityEngine
             touchesNow = touchesNext = new Touch[0];
             mouseNow = mouseNext = Vector3.zero;
             pressedNow = pressedBefore = pressedNext = false;
-            simulateMouseWithTouches = true;
         }
 
         public static int touchCount => touchesNow.Length;
@@ -166,7 +157,6 @@ namespace UnityEngine
         static readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
         public static void SetString(string key, string value) => values[key] = value ?? "";
-        public static void SetInt(string key, int value) => values[key] = value;
 
         public static string GetString(string key, string defaultValue = "") =>
             values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
