@@ -14,7 +14,7 @@ public abstract class UIWidget : MonoBehaviour
 	}
 
 	/// <summary>NGUI resizes the widget to its source pixels; nothing is drawn here.</summary>
-	public virtual void MakePixelPerfect() { }
+	public void MakePixelPerfect() { }
 }
 
 public class UILabel : UIWidget
@@ -33,63 +33,21 @@ public class UISprite : UIWidget
 /// </summary>
 public class UIButtonMessage : MonoBehaviour
 {
-	public enum Trigger { OnClick, OnMouseOver, OnMouseOut, OnPress, OnRelease, OnDoubleClick }
-
 	public GameObject target;
 	public string functionName;
-	public Trigger trigger = Trigger.OnClick;
-	public bool includeChildren = false;
 
-	void OnClick() { if (enabled && trigger == Trigger.OnClick) Send(); }
-
-	void OnDoubleClick() { if (enabled && trigger == Trigger.OnDoubleClick) Send(); }
-
-	void OnHover(bool isOver)
+	void OnClick()
 	{
-		if (enabled && ((isOver && trigger == Trigger.OnMouseOver) || (!isOver && trigger == Trigger.OnMouseOut))) Send();
-	}
-
-	void OnPress(bool isPressed)
-	{
-		if (enabled && ((isPressed && trigger == Trigger.OnPress) || (!isPressed && trigger == Trigger.OnRelease))) Send();
-	}
-
-	void Send()
-	{
-		if (string.IsNullOrEmpty(functionName)) return;
-		if (target == null) target = gameObject;
-
-		if (includeChildren)
-		{
-			List<Transform> all = new List<Transform>();
-			Collect(target.transform, all);
-			foreach (Transform t in all)
-				t.gameObject.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
-		}
-		else
-		{
-			target.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
-		}
-	}
-
-	static void Collect(Transform t, List<Transform> all)
-	{
-		all.Add(t);
-		for (int i = 0; i < t.childCount; i++) Collect(t.GetChild(i), all);
+		if (!enabled || string.IsNullOrEmpty(functionName)) return;
+		(target != null ? target : gameObject).SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
 	}
 }
 
-/// <summary>Lays its children out in cells, in child order, when repositionNow is set (checked each Update) and at Start.</summary>
+/// <summary>Lays its active children out in a row, in child order, when repositionNow is set (checked each Update) and at Start.</summary>
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement { Horizontal, Vertical }
-
-	public Arrangement arrangement = Arrangement.Horizontal;
-	public int maxPerLine = 0;
 	public float cellWidth = 200f;
-	public float cellHeight = 200f;
 	public bool repositionNow = false;
-	public bool hideInactive = true;
 
 	void Start() { Reposition(); }
 
@@ -102,26 +60,14 @@ public class UIGrid : MonoBehaviour
 		}
 	}
 
-	public void Reposition()
+	void Reposition()
 	{
-		Transform myTrans = transform;
 		int x = 0;
-		int y = 0;
-		for (int i = 0; i < myTrans.childCount; i++)
+		for (int i = 0; i < transform.childCount; i++)
 		{
-			Transform t = myTrans.GetChild(i);
-			if (hideInactive && !t.gameObject.activeSelf) continue;
-
-			float depth = t.localPosition.z;
-			t.localPosition = (arrangement == Arrangement.Horizontal)
-				? new Vector3(cellWidth * x, cellHeight * -y, depth)
-				: new Vector3(cellWidth * y, cellHeight * -x, depth);
-
-			if (++x >= maxPerLine && maxPerLine > 0)
-			{
-				x = 0;
-				++y;
-			}
+			Transform t = transform.GetChild(i);
+			if (!t.gameObject.activeSelf) continue;
+			t.localPosition = new Vector3(cellWidth * x++, 0, t.localPosition.z);
 		}
 	}
 }

@@ -18,13 +18,11 @@ namespace Soomla.Store
 	public abstract class VirtualItem
 	{
 		public string Name;
-		public string Description;
 		public string ItemId;
 
-		protected VirtualItem(string name, string description, string itemId)
+		protected VirtualItem(string name, string itemId)
 		{
 			Name = name;
-			Description = description;
 			ItemId = itemId;
 		}
 	}
@@ -33,44 +31,26 @@ namespace Soomla.Store
 	{
 	}
 
-	/// <summary>A product of the platform's market.</summary>
-	public class MarketItem
-	{
-		public string ProductId;
-		public double Price;
-
-		public MarketItem(string productId, double price)
-		{
-			ProductId = productId;
-			Price = price;
-		}
-	}
-
+	/// <summary>Bought from the platform's market.</summary>
 	public class PurchaseWithMarket : PurchaseType
 	{
-		public MarketItem MarketItem;
-
 		public PurchaseWithMarket(string productId, double price)
 		{
-			MarketItem = new MarketItem(productId, price);
 		}
 	}
 
 	public abstract class PurchasableVirtualItem : VirtualItem
 	{
-		public PurchaseType PurchaseType;
-
-		protected PurchasableVirtualItem(string name, string description, string itemId, PurchaseType purchaseType)
-			: base(name, description, itemId)
+		protected PurchasableVirtualItem(string name, string itemId)
+			: base(name, itemId)
 		{
-			PurchaseType = purchaseType;
 		}
 	}
 
 	public abstract class VirtualGood : PurchasableVirtualItem
 	{
-		protected VirtualGood(string name, string description, string itemId, PurchaseType purchaseType)
-			: base(name, description, itemId, purchaseType)
+		protected VirtualGood(string name, string itemId)
+			: base(name, itemId)
 		{
 		}
 	}
@@ -79,42 +59,21 @@ namespace Soomla.Store
 	public class SingleUseVG : VirtualGood
 	{
 		public SingleUseVG(string name, string description, string itemId, PurchaseType purchaseType)
-			: base(name, description, itemId, purchaseType)
+			: base(name, itemId)
 		{
 		}
 	}
 
-	public class VirtualCurrency : VirtualItem
+	public class VirtualCurrency
 	{
-		public VirtualCurrency(string name, string description, string itemId)
-			: base(name, description, itemId)
-		{
-		}
 	}
 
-	public class VirtualCurrencyPack : PurchasableVirtualItem
+	public class VirtualCurrencyPack
 	{
-		public int CurrencyAmount;
-		public string CurrencyItemId;
-
-		public VirtualCurrencyPack(string name, string description, string itemId, int currencyAmount, string currencyItemId, PurchaseType purchaseType)
-			: base(name, description, itemId, purchaseType)
-		{
-			CurrencyAmount = currencyAmount;
-			CurrencyItemId = currencyItemId;
-		}
 	}
 
 	public class VirtualCategory
 	{
-		public string Name;
-		public List<string> GoodItemIds;
-
-		public VirtualCategory(string name, List<string> goodItemIds)
-		{
-			Name = name;
-			GoodItemIds = goodItemIds;
-		}
 	}
 
 	public static class SoomlaStore
@@ -159,11 +118,6 @@ namespace Soomla.Store
 	{
 		/// <summary>There is no market here: the purchase never completes and no event is raised.</summary>
 		public static void BuyItem(string itemId)
-		{
-			BuyItem(itemId, string.Empty);
-		}
-
-		public static void BuyItem(string itemId, string payload)
 		{
 			Debug.Log("SOOMLA/UNITY BuyItem " + itemId + ": the purchase was not completed (no market in this build).");
 		}

@@ -12,17 +12,9 @@ using UnityEngine;
 /// </summary>
 public class iTween : MonoBehaviour
 {
-	public enum EaseType
-	{
-		easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInOutCubic,
-		easeInQuart, easeOutQuart, easeInOutQuart, easeInQuint, easeOutQuint, easeInOutQuint,
-		easeInSine, easeOutSine, easeInOutSine, easeInExpo, easeOutExpo, easeInOutExpo,
-		easeInCirc, easeOutCirc, easeInOutCirc, linear, spring,
-		easeInBounce, easeOutBounce, easeInOutBounce, easeInBack, easeOutBack, easeInOutBack,
-		easeInElastic, easeOutElastic, easeInOutElastic, punch
-	}
+	public enum EaseType { linear, easeOutSine, easeOutExpo, easeOutBounce }
 
-	public enum LoopType { none, loop, pingPong }
+	public enum LoopType { none, loop }
 
 	enum Kind { Move, Scale, Rotate }
 
@@ -35,7 +27,6 @@ public class iTween : MonoBehaviour
 	EaseType easeType = EaseType.easeOutExpo;
 	LoopType loopType = LoopType.none;
 	string onComplete;
-	object onCompleteParams;
 	GameObject onCompleteTarget;
 	bool stopped;
 
@@ -56,11 +47,7 @@ public class iTween : MonoBehaviour
 		Dictionary<string, object> a = Clean(args);
 		bool local = a.ContainsKey("islocal") && (bool)a["islocal"];
 		Vector3 start = local ? target.transform.localPosition : target.transform.position;
-		Vector3 end = a.ContainsKey("position") ? ToVector(a["position"], local) : start;
-		if (a.ContainsKey("x")) end.x = ToFloat(a["x"]);
-		if (a.ContainsKey("y")) end.y = ToFloat(a["y"]);
-		if (a.ContainsKey("z")) end.z = ToFloat(a["z"]);
-		Launch(target, Kind.Move, local, start, end, a);
+		Launch(target, Kind.Move, local, start, (Vector3)a["position"], a);
 	}
 
 	public static void ScaleTo(GameObject target, Vector3 scale, float time)
@@ -71,24 +58,15 @@ public class iTween : MonoBehaviour
 	public static void ScaleTo(GameObject target, Hashtable args)
 	{
 		Dictionary<string, object> a = Clean(args);
-		Vector3 start = target.transform.localScale;
-		Vector3 end = a.ContainsKey("scale") ? ToVector(a["scale"], true, true) : start;
-		if (a.ContainsKey("x")) end.x = ToFloat(a["x"]);
-		if (a.ContainsKey("y")) end.y = ToFloat(a["y"]);
-		if (a.ContainsKey("z")) end.z = ToFloat(a["z"]);
-		Launch(target, Kind.Scale, true, start, end, a);
+		Launch(target, Kind.Scale, true, target.transform.localScale, (Vector3)a["scale"], a);
 	}
 
-	/// <summary>Rotates by x, y, z full turns (360 degrees each) around the local axes.</summary>
+	/// <summary>Rotates by z full turns (360 degrees each) around the local z axis.</summary>
 	public static void RotateBy(GameObject target, Hashtable args)
 	{
 		Dictionary<string, object> a = Clean(args);
-		Vector3 turns = a.ContainsKey("amount") ? (Vector3)a["amount"] : Vector3.zero;
-		if (a.ContainsKey("x")) turns.x = ToFloat(a["x"]);
-		if (a.ContainsKey("y")) turns.y = ToFloat(a["y"]);
-		if (a.ContainsKey("z")) turns.z = ToFloat(a["z"]);
 		Vector3 start = target.transform.localEulerAngles;
-		Launch(target, Kind.Rotate, true, start, start + turns * 360f, a);
+		Launch(target, Kind.Rotate, true, start, start + new Vector3(0, 0, ToFloat(a["z"]) * 360f), a);
 	}
 
 	static void Launch(GameObject target, Kind kind, bool local, Vector3 start, Vector3 end, Dictionary<string, object> a)
@@ -112,18 +90,9 @@ public class iTween : MonoBehaviour
 			tween.time = (end - start).magnitude / ToFloat(a["speed"]);
 		else
 			tween.time = a.ContainsKey("time") ? ToFloat(a["time"]) : 1f;
-		if (a.ContainsKey("easetype"))
-		{
-			object e = a["easetype"];
-			tween.easeType = e is string ? (EaseType)Enum.Parse(typeof(EaseType), (string)e, true) : (EaseType)e;
-		}
-		if (a.ContainsKey("looptype"))
-		{
-			object l = a["looptype"];
-			tween.loopType = l is string ? (LoopType)Enum.Parse(typeof(LoopType), (string)l, true) : (LoopType)l;
-		}
+		if (a.ContainsKey("easetype")) tween.easeType = (EaseType)a["easetype"];
+		if (a.ContainsKey("looptype")) tween.loopType = (LoopType)a["looptype"];
 		if (a.ContainsKey("oncomplete")) tween.onComplete = (string)a["oncomplete"];
-		if (a.ContainsKey("oncompleteparams")) tween.onCompleteParams = a["oncompleteparams"];
 		if (a.ContainsKey("oncompletetarget")) tween.onCompleteTarget = (GameObject)a["oncompletetarget"];
 	}
 
@@ -147,22 +116,13 @@ public class iTween : MonoBehaviour
 		else
 		{
 			elapsed = 0f;
-			if (loopType == LoopType.pingPong)
-			{
-				Vector3 t = from;
-				from = to;
-				to = t;
-			}
-			else
-			{
-				Apply(from);
-			}
+			Apply(from);
 		}
 
 		if (!string.IsNullOrEmpty(onComplete))
 		{
 			GameObject receiver = onCompleteTarget != null ? onCompleteTarget : gameObject;
-			receiver.SendMessage(onComplete, onCompleteParams, SendMessageOptions.DontRequireReceiver);
+			receiver.SendMessage(onComplete, null, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 
@@ -182,16 +142,12 @@ public class iTween : MonoBehaviour
 		}
 	}
 
-	/// <summary>A few of iTween's curves; the others run linear. Every curve gives 0 at 0 and 1 at 1.</summary>
+	/// <summary>The curves the game names; each gives 0 at 0 and 1 at 1.</summary>
 	static float Ease(EaseType ease, float t)
 	{
 		switch (ease)
 		{
-			case EaseType.easeInQuad: return t * t;
-			case EaseType.easeOutQuad: return -t * (t - 2f);
-			case EaseType.easeInSine: return 1f - Mathf.Cos(t * Mathf.PI / 2f);
 			case EaseType.easeOutSine: return Mathf.Sin(t * Mathf.PI / 2f);
-			case EaseType.easeInOutSine: return -0.5f * (Mathf.Cos(Mathf.PI * t) - 1f);
 			case EaseType.easeOutExpo: return 1f - Mathf.Pow(2f, -10f * t);
 			case EaseType.easeOutBounce: return Bounce(t);
 			default: return t;
@@ -219,13 +175,5 @@ public class iTween : MonoBehaviour
 	static float ToFloat(object o)
 	{
 		return Convert.ToSingle(o);
-	}
-
-	static Vector3 ToVector(object o, bool local, bool scale = false)
-	{
-		Transform t = o as Transform;
-		if (t == null) return (Vector3)o;
-		if (scale) return t.localScale;
-		return local ? t.localPosition : t.position;
 	}
 }
