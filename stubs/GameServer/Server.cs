@@ -47,7 +47,6 @@ namespace GameServer
 			public int MapClearCnt;
 			public int FriendCnt;
 			public int TutoNum;
-			public int Review;
 		}
 
 		class MapData
@@ -337,7 +336,7 @@ namespace GameServer
 				["mapClearCnt"] = p.MapClearCnt,
 				["friendCnt"] = p.FriendCnt,
 				["tutoNum"] = p.TutoNum,
-				["review"] = p.Review,
+				["review"] = 0,
 				["purchase"] = "N"
 			};
 		}

@@ -85,7 +85,6 @@ namespace UnityEngine
 
             RunPhase(l => l.Update);
             ResumeCoroutines();
-            RunPhase(l => l.LateUpdate);
             Physics2D.StepTriggers();
             EndOfFrame();
         }
@@ -240,8 +239,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Brings a script in line with its object's state: Awake on first activation, OnEnable and
-        /// OnDisable when it starts or stops running; deactivation stops its coroutines.
+        /// Brings a script in line with its object's state: Awake on first activation; deactivation
+        /// stops its coroutines.
         /// </summary>
         internal static void Refresh(Component c)
         {
@@ -250,11 +249,7 @@ namespace UnityEngine
             if (!mb.go.activeInHierarchy)
             {
                 StopCoroutines(mb, co => true);
-                if (mb.enabledState)
-                {
-                    mb.enabledState = false;
-                    if (life.OnDisable != null) Call(life.OnDisable, mb);
-                }
+                mb.enabledState = false;
                 return;
             }
             if (!mb.awakeCalled)
@@ -263,17 +258,7 @@ namespace UnityEngine
                 if (life.Awake != null) Call(life.Awake, mb);
                 if (mb.destroyed || !mb.go.activeInHierarchy) return;
             }
-            bool run = mb.enabled;
-            if (run && !mb.enabledState)
-            {
-                mb.enabledState = true;
-                if (life.OnEnable != null) Call(life.OnEnable, mb);
-            }
-            else if (!run && mb.enabledState)
-            {
-                mb.enabledState = false;
-                if (life.OnDisable != null) Call(life.OnDisable, mb);
-            }
+            mb.enabledState = mb.enabled;
         }
 
         /// <summary>Calls a lifecycle method; its exception is logged.</summary>
@@ -293,7 +278,7 @@ namespace UnityEngine
         sealed class Lifecycle
         {
             static readonly Dictionary<Type, Lifecycle> cache = new Dictionary<Type, Lifecycle>();
-            internal MethodInfo Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy;
+            internal MethodInfo Awake, Start, Update;
 
             internal static Lifecycle Of(MonoBehaviour b)
             {
@@ -301,9 +286,7 @@ namespace UnityEngine
                 if (cache.TryGetValue(type, out var found)) return found;
                 found = new Lifecycle
                 {
-                    Awake = Find(type, "Awake"), OnEnable = Find(type, "OnEnable"), Start = Find(type, "Start"),
-                    Update = Find(type, "Update"), LateUpdate = Find(type, "LateUpdate"),
-                    OnDisable = Find(type, "OnDisable"), OnDestroy = Find(type, "OnDestroy"),
+                    Awake = Find(type, "Awake"), Start = Find(type, "Start"), Update = Find(type, "Update"),
                 };
                 cache[type] = found;
                 return found;
@@ -442,17 +425,7 @@ namespace UnityEngine
         {
             if (!(c is MonoBehaviour mb)) return;
             StopCoroutines(mb, co => true);
-            var life = Lifecycle.Of(mb);
-            if (mb.enabledState)
-            {
-                mb.enabledState = false;
-                if (life.OnDisable != null) Call(life.OnDisable, mb);
-            }
-            if (mb.awakeCalled && !mb.destroyCalled)
-            {
-                mb.destroyCalled = true;
-                if (life.OnDestroy != null) Call(life.OnDestroy, mb);
-            }
+            mb.enabledState = false;
         }
 
         internal static void MarkDontDestroy(Object target)

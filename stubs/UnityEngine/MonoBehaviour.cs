@@ -7,12 +7,12 @@ using System.Reflection;
 namespace UnityEngine
 {
     /// <summary>
-    /// Base of game scripts. The engine calls their private Awake, OnEnable, Start, Update,
-    /// LateUpdate, OnDisable and OnDestroy methods, found by reflection.
+    /// Base of game scripts. The engine calls their private Awake, Start and Update methods,
+    /// found by reflection.
     /// </summary>
     public class MonoBehaviour : Behaviour
     {
-        internal bool awakeCalled, startCalled, enabledState, destroyCalled;
+        internal bool awakeCalled, startCalled, enabledState;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Scene.StartCoroutine(this, routine, null);
 

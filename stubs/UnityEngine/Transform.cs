@@ -56,11 +56,6 @@ namespace UnityEngine
             set => localRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
         }
 
-        public Vector3 eulerAngles
-        {
-            get => rotation.eulerAngles;
-            set => rotation = Quaternion.Euler(value);
-        }
 
         /// <summary>Product of the scales up the chain (rotation ignored).</summary>
         public Vector3 lossyScale =>
