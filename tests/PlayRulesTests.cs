@@ -117,6 +117,32 @@ namespace Tests
 		}
 
 		[Fact]
+		public void WallsStopTheCatWhateverWayItIsPushed()
+		{
+			Login();
+			// The exit behind a brick can't be reached: not by the first drag, nor by one sideways into a wall.
+			GameManager gm = Play(new MapText().Row(0, 0, 3).Set(4, 0, "a").Set(5, 0, "!").ToString());
+			Commands.Drag(30, 0, 1.5f);
+			Commands.Drag(0, 30, 1.5f);
+			Cmd("wait 1");
+			Assert.Equal(new Vector2(3, 0), Cell(gm));
+			Assert.False(gm.isEnd);
+		}
+
+		[Fact]
+		public void AHeldCobwebBlocksItsCellUntilItsTimeIsUp()
+		{
+			Login();
+			GameManager gm = Play(new MapText().Row(0, 0, 10).Set(3, 0, "0B").ToString());
+			Commands.Drag(30, 0, 1);
+			Commands.Drag(-30, 0, 1);
+			Assert.Equal(new Vector2(4, 0), Cell(gm));
+			Cmd("wait 4");
+			Commands.Drag(-30, 0, 1.5f);
+			Assert.Equal(new Vector2(0, 0), Cell(gm));
+		}
+
+		[Fact]
 		public void NapalmFireFailsTheCatItReaches()
 		{
 			Login();

@@ -85,6 +85,7 @@ namespace UnityEngine
 
             RunPhase(l => l.Update);
             ResumeCoroutines();
+            Physics2D.StepCollisions();
             Physics2D.StepTriggers();
             EndOfFrame();
         }

@@ -1,10 +1,10 @@
-// Stand-in for UnityEngine: colliders, rigidbodies, raycasts and 2D trigger messages (no collision response).
+// Stand-in for UnityEngine: colliders, rigidbodies, raycasts, 2D trigger messages and a plain 2D collision response.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    /// <summary>Marks an object (and its children's colliders) as a moving body for trigger messages.</summary>
+    /// <summary>Marks an object (and its children's colliders) as a moving body for triggers and collisions.</summary>
     public class Rigidbody2D : Component { }
 
     /// <summary>
@@ -96,6 +96,30 @@ namespace UnityEngine
             return (box.Closest(circle.center) - circle.center).sqrMagnitude < circle.radius * circle.radius;
         }
 
+        /// <summary>The shortest move that takes shape a out of shape b; zero where they do not overlap.</summary>
+        internal static Vector2 Separation(Shape2D a, Shape2D b)
+        {
+            Vector2 d = a.center - b.center;
+            if (a.isCircle && b.isCircle)
+            {
+                float depth = a.radius + b.radius - d.magnitude;
+                if (depth <= 0f) return Vector2.zero;
+                return (d.sqrMagnitude > 0f ? d.normalized : Vector2.right) * depth;
+            }
+            if (a.isCircle) return -Separation(b, a);
+            Vector2 reach = b.isCircle ? new Vector2(a.half.x + b.radius, a.half.y + b.radius) : a.half + b.half;
+            if (b.isCircle && !a.Contains(b.center))
+            {
+                // The circle's centre is outside the box: back away from the box's nearest point.
+                Vector2 away = a.Closest(b.center) - b.center;
+                float depth = b.radius - away.magnitude;
+                return depth > 0f ? away.normalized * depth : Vector2.zero;
+            }
+            float x = reach.x - Math.Abs(d.x), y = reach.y - Math.Abs(d.y);
+            if (x <= 0f || y <= 0f) return Vector2.zero;
+            return x < y ? new Vector2(d.x < 0f ? -x : x, 0f) : new Vector2(0f, d.y < 0f ? -y : y);
+        }
+
         /// <summary>Distance along the unit direction at which the ray enters, or -1 for a miss.</summary>
         internal float Enter(Vector2 origin, Vector2 dir)
         {
@@ -151,6 +175,30 @@ namespace UnityEngine
         }
 
         static bool Usable(Collider2D c) => !c.destroyed && c.enabled && c.gameObject.activeInHierarchy;
+
+        // ---- collisions --------------------------------------------------------------------
+
+        /// <summary>
+        /// Once per frame, after the scripts have moved: each enabled non-trigger collider of a
+        /// Rigidbody2D is pushed out of the other enabled non-trigger colliders (walls, a held web)
+        /// that it overlaps, by moving its body the shortest way out.
+        /// </summary>
+        internal static void StepCollisions()
+        {
+            var solids = new List<(Collider2D collider, Rigidbody2D body)>();
+            foreach (var c in Scene.colliders2D)
+                if (Usable(c) && !c.isTrigger) solids.Add((c, c.attachedRigidbody));
+            foreach (var (mover, body) in solids)
+            {
+                if (body == null) continue;
+                foreach (var (other, otherBody) in solids)
+                {
+                    if (ReferenceEquals(otherBody, body)) continue;
+                    Vector2 push = Shape2D.Separation(mover.WorldShape(), other.WorldShape());
+                    if (push.sqrMagnitude > 0f) body.transform.position += (Vector3)push;
+                }
+            }
+        }
 
         // ---- triggers ----------------------------------------------------------------------
 
