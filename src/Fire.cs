@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// One piece of a napalm blast (Prefabs/nCenter, nLine, nEnd). StartFire lights it, EndFire puts it
-/// out and removes it; a burning piece that touches the cat fails the game.
+/// out and removes it; a burning piece that touches the cat ends the game, and the clock loop
+/// (CountTime, or ShowAdsCountTime in the ad retry) then shows the fail screen once.
 /// </summary>
 public class Fire : MonoBehaviour {
 	public bool isBurning;
@@ -19,9 +20,7 @@ public class Fire : MonoBehaviour {
 	void OnTriggerStay2D( Collider2D coll ) {
 		if( isBurning && coll.CompareTag( "Player" ) ) {
 			GameManager gameMgr = coll.GetComponent<Player>().gameMgr;
-			if( !gameMgr.isEnd ) {
-				gameMgr.FailGame();
-			}
+			gameMgr.isEnd = true;
 		}
 	}
 }

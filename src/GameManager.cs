@@ -2955,7 +2955,8 @@ public class GameManager : MonoBehaviour {
 	void CloseTutorial(){
 		tutoPanel.SetActive(false);
 		pauseBtn.GetComponent<BoxCollider>().enabled = true;
-		Time.timeScale = 1;
+		// Help opened from the pause menu leaves the game paused until Resume.
+		Time.timeScale = isPause ? 0 : 1;
 	}
 	
 	/// <summary>

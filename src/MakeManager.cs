@@ -1000,10 +1000,12 @@ public class MakeManager : MonoBehaviour {
 	
 	/// <summary>
 	/// Shows zoomMapAmount cells across the 1024-unit view from the start corner, with the line
-	/// overlay hidden; MoveMap then pans by moveMapAmount cells.
+	/// overlay hidden; MoveMap then pans by moveMapAmount cells. Map carries the whole scale, as
+	/// MoveMap and ZoomOut take it, so MapScale goes to 1.
 	/// </summary>
 	void Zoom() {
 		isZoom = true;
+		mapScale.localScale = Vector3.one;
 		moveMapX = 0;
 		moveMapY = 0;
 		zoomRatio = 1024f / (32 * zoomMapAmount);

@@ -144,8 +144,13 @@ namespace Tests
 			OpenEditor(3);
 			Cmd("click MakeMapSelect/Normal");
 			Transform map = Find("Map").transform;
+			Vector3 cell13 = Camera.main.WorldToScreenPoint(TileAt(1, 3).transform.position);
 
+			// Zoomed in, the view starts at the start corner: cell (0,0) is the corner cell of a 20-cell view.
 			Cmd("click ZoomBtn");
+			Vector3 corner = Camera.main.WorldToScreenPoint(TileAt(0, 0).transform.position);
+			Assert.Equal(540 - 512 + 25.6f, corner.x, 1);
+			Assert.Equal(960 - 512 + 25.6f, corner.y, 1);
 			Assert.Equal("Zoom\nOut", Find("ZoomBtn/Label").GetComponent<UILabel>().text);
 			Assert.Null(Find("Line"));
 			Assert.Equal(1.6f, map.localScale.x, 3);
@@ -160,6 +165,7 @@ namespace Tests
 			Cmd("click ZoomBtn");
 			Assert.NotNull(Find("Line"));
 			Assert.Equal(1024f / (32 * 25), map.localScale.x, 3);
+			Assert.Equal(cell13, Camera.main.WorldToScreenPoint(TileAt(1, 3).transform.position));
 		}
 
 		[Fact]

@@ -143,10 +143,11 @@ namespace Tests
 		}
 
 		[Fact]
-		public void NapalmFireFailsTheCatItReaches()
+		public void NapalmFireFailsTheCatItReachesOnce()
 		{
 			Login();
-			GameManager gm = Play(new MapText().Row(0, 0, 12).Set(6, 0, "0A").Set(12, 0, "!").ToString());
+			mgr.mapSeq = 2;
+			GameManager gm = Play(new MapText().Row(0, 0, 12).Set(6, 0, "0A").Set(12, 0, "!").ToString(), Manager.GameMode.USERMAP);
 
 			// The cat walks into the blast's reach and stops; the fire spreads after the blinks.
 			Commands.Drag(30, 0, 0.8f);
@@ -156,6 +157,9 @@ namespace Tests
 			Assert.True(gm.isEnd);
 			Assert.NotNull(Find("EndGame/Fail"));
 			Assert.Contains(Object.FindObjectsOfType<Fire>(), f => f.isBurning);
+			// One fail screen: the user map's "N" record goes to the server once.
+			Cmd("wait 1");
+			Assert.Single(log, line => line.EndsWith("/userMapRecord"));
 		}
 
 		[Fact]
@@ -195,6 +199,12 @@ namespace Tests
 			Cmd("doubletap");
 			Assert.Equal(new Vector2(0, 0), Cell(gm));
 			Assert.Equal(1, gm.bombCount);
+			Assert.Equal(clock, gm.calcTime);
+
+			// Help from the pause menu leaves the game paused when it closes.
+			Cmd("click PauseMenu/TutorialButton");
+			Cmd("click Tutorial/CloseButton");
+			Cmd("wait 1");
 			Assert.Equal(clock, gm.calcTime);
 
 			Cmd("click PauseMenu/ResumeButton");
