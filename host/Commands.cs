@@ -11,7 +11,7 @@ namespace Host
 	{
 		public const string Help =
 			"load <scene> | click <path> | send <path> <method> [arg] | type <path> <text> | select <path> <item>\n" +
-			"drag <dx> <dy> <seconds> | press <x> <y> <seconds> | tap <x> <y> | doubletap | wait <seconds> | show [path] | quit";
+			"drag <dx> <dy> <seconds> | pinch <d> <seconds> | press <x> <y> <seconds> | tap <x> <y> | doubletap | wait <seconds> | show [path] | quit";
 
 		/// <summary>Runs one command line and returns what it prints (empty for most).</summary>
 		public static string Execute(string line)
@@ -26,7 +26,12 @@ namespace Host
 				EngineLoop.Run(0.1f);
 				return "";
 			case "click":
-				Find(w[1]).SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				// As NGUI, a click reaches only an object whose collider is enabled.
+				Collider collider = Find(w[1]).GetComponent<Collider>();
+				if (collider == null || !collider.enabled) {
+					throw new ArgumentException("no enabled collider on " + w[1]);
+				}
+				collider.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 				EngineLoop.Run(0.1f);
 				return "";
 			case "send":
@@ -42,6 +47,9 @@ namespace Host
 				return "";
 			case "drag":
 				Drag(Num(w[1]), Num(w[2].Split(' ')[0]), Num(w[2].Split(' ')[1]));
+				return "";
+			case "pinch":
+				Pinch(Num(w[1]), Num(w[2]));
 				return "";
 			case "press":
 				Press(Num(w[1]), Num(w[2].Split(' ')[0]), Num(w[2].Split(' ')[1]));
@@ -97,6 +105,26 @@ namespace Host
 			Input.ClearTouches();
 		}
 
+		/// <summary>Two fingers about the screen's centre, moving apart by d pixels a frame (together where d is negative), then up.</summary>
+		public static void Pinch(float d, float seconds)
+		{
+			Vector2 left = new Vector2(440, 960), right = new Vector2(640, 960), delta = new Vector2(d / 2, 0);
+			void Fingers(Vector2 move, TouchPhase phase)
+			{
+				Input.SetTouches(new Touch { fingerId = 0, position = left, deltaPosition = -move, phase = phase },
+					new Touch { fingerId = 1, position = right, deltaPosition = move, phase = phase });
+				EngineLoop.Step();
+			}
+			Fingers(Vector2.zero, TouchPhase.Began);
+			for (float t = 0; t < seconds; t += EngineLoop.FrameTime) {
+				left -= delta;
+				right += delta;
+				Fingers(delta, TouchPhase.Moved);
+			}
+			Input.ClearTouches();
+			EngineLoop.Step();
+		}
+
 		/// <summary>One finger held still at a screen point, then lifted.</summary>
 		public static void Press(float x, float y, float seconds)
 		{
@@ -114,7 +142,10 @@ namespace Host
 			Press(x, y, 0);
 		}
 
-		/// <summary>The texts of the active labels and the names of the active sprites under an object, or under every root.</summary>
+		/// <summary>
+		/// The texts of the active labels and the names of the active sprites under an object, or
+		/// under every root; Play's map objects (the cat, the exit, the traps) with their screen points.
+		/// </summary>
 		public static string Show(GameObject under)
 		{
 			StringBuilder sb = new StringBuilder();
@@ -139,13 +170,18 @@ namespace Host
 			if (!t.gameObject.activeSelf) {
 				return;
 			}
+			string at = "";
+			if (t.root.name == "MapRoot") {
+				Vector3 p = Camera.main.WorldToScreenPoint(t.position);
+				at = string.Format(CultureInfo.InvariantCulture, " at ({0:0}, {1:0})", p.x, p.y);
+			}
 			UILabel label = t.GetComponent<UILabel>();
 			if (label != null && label.text.Length > 0) {
-				sb.Append(path).Append(" \"").Append(label.text.Replace("\n", "\\n")).Append("\"\n");
+				sb.Append(path).Append(" \"").Append(label.text.Replace("\n", "\\n")).Append("\"").Append(at).Append('\n');
 			}
 			UISprite sprite = t.GetComponent<UISprite>();
 			if (sprite != null && sprite.spriteName.Length > 0 && sprite.alpha > 0) {
-				sb.Append(path).Append(" [").Append(sprite.spriteName).Append("]\n");
+				sb.Append(path).Append(" [").Append(sprite.spriteName).Append(']').Append(at).Append('\n');
 			}
 			for (int i = 0; i < t.childCount; i++) {
 				Transform child = t.GetChild(i);

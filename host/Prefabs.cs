@@ -38,7 +38,7 @@ namespace Host
 			Trigger(player, 0.5f).isTrigger = false;
 			player.AddComponent<Rigidbody2D>();
 			Player playerScript = player.AddComponent<Player>();
-			Sprite("image", player).AddComponent<Animator>();
+			Sprite("image", player, "cat").AddComponent<Animator>();
 			GameObject fishAni = Inactive(Obj("fishAni", player));
 			Sprite("ani", fishAni).AddComponent<UISpriteAnimation>();
 			Inactive(Sprite("black", player));

@@ -20,12 +20,13 @@ namespace Host
 			EngineLoop.Scenes["Custom"] = Custom;
 		}
 
-		/// <summary>The persistent Manager with its panels; it survives every later scene load.</summary>
+		/// <summary>
+		/// The Manager with its panels, and the main screen's labels and Setting button. Built on
+		/// every load, as a scene is: the first Manager persists, a later one drops itself.
+		/// </summary>
 		static void MainScene()
 		{
-			if (GameObject.Find("Manager") != null) {
-				return;
-			}
+			GameObject kept = GameObject.Find("Manager");
 			GameObject mgrObj = Obj("Manager", null);
 			mgrObj.AddComponent<AudioSource>();
 			Button("CloseButton", Obj("AlertPanel", mgrObj), mgrObj, "AlertClose");
@@ -34,12 +35,19 @@ namespace Host
 			GameObject gradeUp = Obj("GradeUpPanel", mgrObj);
 			Label("NewGradeLabel", gradeUp);
 			Button("CloseButton", gradeUp, mgrObj, "GradeUpClose");
-			Button("CloseButton", Obj("SettingPanel", mgrObj), mgrObj, "SettingClose");
+			GameObject setting = Obj("SettingPanel", mgrObj);
+			Button("CloseButton", setting, mgrObj, "SettingClose");
+			foreach (string mode in new[] { "touch", "button", "path" }) {
+				Button(mode, setting, mgrObj, "SettingControl");
+			}
+			Button("SoundOn", setting, mgrObj, "SettingSound");
+			Button("SoundOff", setting, mgrObj, "SettingSound");
 			GameObject ui = Root("UI Root", 0);
 			Cam("Camera", ui, true);
 			Label("TokenLabel", ui);
 			Label("JouleLabel", ui);
 			Label("GradeLabel", ui);
+			Button("SettingButton", ui, kept != null ? kept : mgrObj, "SettingOpen");
 			mgrObj.AddComponent<Manager>();
 		}
 

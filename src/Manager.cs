@@ -46,9 +46,10 @@ public class Manager : MonoBehaviour {
 	int[] achievementGoals = new int[]{1, 10, 50, 100};
 	
 	void Awake() {
-		// 메인 씬에 다시 들어와 생긴 두 번째 매니저는 버린다
+		// 메인 씬에 다시 들어와 생긴 두 번째 매니저는 버리고, 남은 매니저가 메인의 라벨을 채운다
 		if(FindObjectsOfType<Manager>().Length > 1){
 			DestroyImmediate(gameObject);
+			FindObjectOfType<Manager>().LabelUpdate();
 			return;
 		}
 		DontDestroyOnLoad(gameObject);
@@ -390,8 +391,27 @@ public class Manager : MonoBehaviour {
 		settingPanel.SetActive(isShow);
 	}
 	
+	void SettingOpen() {
+		ShowSetting(true);
+	}
+	
 	void SettingClose() {
 		ShowSetting(false);
+	}
+	
+	// 설정 패널의 조작 방식: 버튼 이름(touch, button, path)을 저장하고, 플레이 중이면 바로 적용
+	void SettingControl(GameObject btn) {
+		PlayerPrefs.SetString("controlMode", btn.name);
+		GameManager gameMgr = FindObjectOfType<GameManager>();
+		if(gameMgr != null){
+			gameMgr.SetTouchMode(System.Array.IndexOf(new string[]{"touch", "button", "path"}, btn.name) + 1);
+		}
+	}
+	
+	// 설정 패널의 소리 켜기(SoundOn)/끄기(SoundOff)
+	void SettingSound(GameObject btn) {
+		PlayerPrefs.SetInt("mute", btn.name.Equals("SoundOff") ? 1 : 0);
+		SetMuteCur();
 	}
 	
 	public void ErrorHandel(string text) {

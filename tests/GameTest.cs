@@ -21,8 +21,8 @@ namespace Tests
 
 		protected GameTest()
 		{
-			EngineLoop.Reset();
 			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "maze-tests", Guid.NewGuid().ToString("N"));
+			EngineLoop.Reset();
 			server = new GameServer.Server(Path.Combine(AppContext.BaseDirectory, "seed.json"));
 			server.Start(GameServer.Server.FreePort());
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);

@@ -135,6 +135,7 @@ namespace Tests
 			Cmd("load MakeSelect");
 			Cmd("click slotGrid/1");
 			Assert.Equal("Make", Application.loadedLevelName);
+			Cmd("click Tutorial/box/closeBtn");
 			Cmd("click MakeMapSelect/Easy");
 			MakeManager mm = Object.FindObjectOfType<MakeManager>();
 			Assert.Equal("Easy", Find("LevelPopList").GetComponent<UIPopupList>().selection);
@@ -222,6 +223,7 @@ namespace Tests
 		{
 			Login();
 			Cmd("load Make");
+			Cmd("click Tutorial/box/closeBtn");
 			MazeRandomMake maze = Object.FindObjectOfType<MazeRandomMake>();
 			Cmd("click MazeBtn");
 			for (int x = 0; x < 20; x++) {

@@ -15,6 +15,10 @@ namespace Tests
 			Cmd("load MakeSelect");
 			Cmd("click slotGrid/" + slot);
 			mm = Object.FindObjectOfType<MakeManager>();
+			// A player in the tutorial sees the editor's lesson first; its close button unlocks the editor.
+			if (mgr.gameMode == Manager.GameMode.TUTORIAL) {
+				Cmd("click Tutorial/box/closeBtn");
+			}
 		}
 
 		static Tile TileAt(int x, int y)
@@ -87,6 +91,7 @@ namespace Tests
 			mgr.mapSizeLevel = 1;
 			mgr.mapStr = new MapText("a").Set(2, 0, "!").ToString();
 			Cmd("load Make");
+			Cmd("click Tutorial/box/closeBtn");
 			mm = Object.FindObjectOfType<MakeManager>();
 			Cmd("click TestBtn");
 			Assert.Equal("StartPoint is invalid.", Alert());

@@ -214,6 +214,24 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheSettingChosenInPlayTakesEffectAtOnce()
+		{
+			Login();
+			GameManager gm = Play(new MapText().Row(0, 0, 18).ToString());
+			Cmd("click PauseBtn");
+			Cmd("click PauseMenu/SettingButton");
+			Cmd("click Manager/SettingPanel/button");
+			Cmd("click Manager/SettingPanel/SoundOff");
+			Cmd("click Manager/SettingPanel/CloseButton");
+			Cmd("click PauseMenu/ResumeButton");
+
+			Assert.Equal("button", PlayerPrefs.GetString("controlMode"));
+			Assert.True(gm.playerScript.footStepSnd.mute);
+			Commands.Press(740, 260, 0.5f);
+			Assert.NotEqual(new Vector2(0, 0), Cell(gm));
+		}
+
+		[Fact]
 		public void SingleRecordKeepsTheBestTimeAndTheAdRetryCountsItsTime()
 		{
 			Login();

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -151,20 +152,51 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
     }
 
-    /// <summary>In-memory preferences.</summary>
+    /// <summary>
+    /// Preferences kept from one start to the next, as on a device: PlayerPrefs.json under
+    /// persistentDataPath, read again when that folder changes and written on each change.
+    /// </summary>
     public static class PlayerPrefs
     {
-        static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        static Dictionary<string, object> values;
+        static string file;
 
-        public static void SetString(string key, string value) => values[key] = value ?? "";
+        static Dictionary<string, object> Values
+        {
+            get
+            {
+                string path = Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
+                if (path == file) return values;
+                file = path;
+                values = new Dictionary<string, object>();
+                if (File.Exists(path))
+                    foreach (var pair in JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(path)))
+                        values[pair.Key] = pair.Value.ValueKind == JsonValueKind.Number ? pair.Value.GetInt32() : (object)pair.Value.GetString();
+                return values;
+            }
+        }
+
+        static void Set(string key, object value)
+        {
+            Values[key] = value;
+            File.WriteAllText(file, JsonSerializer.Serialize(values));
+        }
+
+        public static void SetString(string key, string value) => Set(key, value ?? "");
+
+        public static void SetInt(string key, int value) => Set(key, value);
 
         public static string GetString(string key, string defaultValue = "") =>
-            values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
+            Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
 
         public static int GetInt(string key, int defaultValue = 0) =>
-            values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
+            Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
 
-        public static void DeleteAll() => values.Clear();
+        public static void DeleteAll()
+        {
+            Values.Clear();
+            File.Delete(file);
+        }
     }
 
     /// <summary>Assets by path, as the host registers them.</summary>
