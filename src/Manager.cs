@@ -399,12 +399,13 @@ public class Manager : MonoBehaviour {
 		ShowSetting(false);
 	}
 	
-	// 설정 패널의 조작 방식: 버튼 이름(touch, button, path)을 저장하고, 플레이 중이면 바로 적용
+	// 설정 패널의 조작 방식: 버튼 이름(touch, button, path)을 저장한다. 플레이 중이면 SetTouchMode가 저장하고 바로 적용
 	void SettingControl(GameObject btn) {
-		PlayerPrefs.SetString("controlMode", btn.name);
 		GameManager gameMgr = FindObjectOfType<GameManager>();
 		if(gameMgr != null){
 			gameMgr.SetTouchMode(System.Array.IndexOf(new string[]{"touch", "button", "path"}, btn.name) + 1);
+		}else{
+			PlayerPrefs.SetString("controlMode", btn.name);
 		}
 	}
 	

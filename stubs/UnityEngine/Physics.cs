@@ -107,7 +107,6 @@ namespace UnityEngine
                 return (d.sqrMagnitude > 0f ? d.normalized : Vector2.right) * depth;
             }
             if (a.isCircle) return -Separation(b, a);
-            Vector2 reach = b.isCircle ? new Vector2(a.half.x + b.radius, a.half.y + b.radius) : a.half + b.half;
             if (b.isCircle && !a.Contains(b.center))
             {
                 // The circle's centre is outside the box: back away from the box's nearest point.
@@ -115,6 +114,7 @@ namespace UnityEngine
                 float depth = b.radius - away.magnitude;
                 return depth > 0f ? away.normalized * depth : Vector2.zero;
             }
+            Vector2 reach = b.isCircle ? new Vector2(a.half.x + b.radius, a.half.y + b.radius) : a.half + b.half;
             float x = reach.x - Math.Abs(d.x), y = reach.y - Math.Abs(d.y);
             if (x <= 0f || y <= 0f) return Vector2.zero;
             return x < y ? new Vector2(d.x < 0f ? -x : x, 0f) : new Vector2(0f, d.y < 0f ? -y : y);
