@@ -54,6 +54,7 @@ public class GameManager : MonoBehaviour {
 	
 	public bool isEnd;
 	public bool isClear;
+	bool isFail;
 	public float clearTime;
 	
 	public float LimitTime;
@@ -2265,9 +2266,14 @@ public class GameManager : MonoBehaviour {
 	
 	/// <summary>
 	/// Fail screen. In a user map it reports the elapsed time to the server with "N" and plays no
-	/// fail sound here. It shows replay buttons for the mode.
+	/// fail sound here. It shows replay buttons for the mode. It runs once: a fail that has ended
+	/// the game also ends the clock loop, whose not-cleared check then finds it done.
 	/// </summary>
 	IEnumerator FailGameAction() {
+		if(isFail){
+			yield break;
+		}
+		isFail = true;
 		
 		arrowGroup.SetActive(false);
 		pauseBtn.SetActive(false);
@@ -2716,7 +2722,7 @@ public class GameManager : MonoBehaviour {
 					Hashtable tmpTable = mapSlotList[i];
 					string mapSeqStr = tmpTable["mapSeq"].ToString();
 					string mapNameStr = tmpTable["mapName"].ToString();
-					if(int.Parse(mapSeqStr) == mapSeq){
+					if(mapSeqStr.Equals(mapSeq.ToString())){
 						GameData.MapSlotList[i]["mapName"] = rst;
 						break;
 					}

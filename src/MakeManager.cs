@@ -451,7 +451,12 @@ public class MakeManager : MonoBehaviour {
 
 	void SetComboLine(int x1, int y1, int x2, int y2) {
 		Debug.Log("setcomboline");
-		// Only 10 combo boxes are made in Start; a count above 10 would index past the list here.
+		// Start makes 10 combo boxes; a map with more combos gets one more box each.
+		if (comboBoxNum == comboBoxList.Count) {
+			GameObject newLine = Instantiate(Resources.Load("Prefabs/comboLine")) as GameObject;
+			newLine.transform.parent = mapGroup.transform;
+			comboBoxList.Add(newLine);
+		}
 		GameObject comboLine = comboBoxList[comboBoxNum];
 		comboLine.SetActive(true);
 
@@ -697,6 +702,9 @@ public class MakeManager : MonoBehaviour {
 		startPoint.transform.localPosition = new Vector3(0,0,-2);
 		// 검은배경 밑에 시작지점 보이도록
 		if (customStr == null) {
+			// A blank map has no exit until one is placed.
+			endPointX = -1;
+			endPointY = -1;
 			for(int i=0;i<mapWidth;i++) {
 				for(int j=0;j< mapHeight;j++){
 					if (i.Equals(0) && j.Equals(0)) {

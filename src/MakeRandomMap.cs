@@ -103,7 +103,7 @@ public class MakeRandomMap : MonoBehaviour
                         {
                             lineLB.Append('a');
                         }
-                        else if (x + 1 < height && y + 1 < width)
+                        else if (x + 1 < width && y + 1 < height)
                         {
                             if ((cells[x, y + 1] & CellState.Right) != 0 && (cells[x + 1, y] & CellState.Top) != 0)
                                 lineLB.Append('a');

@@ -169,7 +169,7 @@ public class SingleManager : MonoBehaviour
 				Debug.Log ("==" + tmpList.Count);
 				// Scrolls to the row of the next playable stage, at 310 units per row of 3. Seven
 				// records give -620; none gives 0.
-				stagePanel.localPosition = new Vector3 (0, ((tmpList.Count - 1) / 3) * (-310), 0);
+				stagePanel.localPosition = new Vector3 (0, (tmpList.Count / 3) * (-310), 0);
 		}
 
 

@@ -103,6 +103,18 @@ namespace Tests
 			Cmd("click TestBtn");
 			Assert.Equal("Too much Combo! Max combo count : 0", Alert());
 
+			// Eleven chained pairs, more than the ten combo boxes made at the start, are all drawn.
+			MapText traps = new MapText().Row(0, 0, 13).Set(13, 0, "!");
+			for (int x = 1; x <= 12; x++) {
+				traps.Set(x, 0, "0C");
+			}
+			mgr.mapStr = traps.ToString();
+			Cmd("load Make");
+			mm = Object.FindObjectOfType<MakeManager>();
+			Assert.Equal(11, mm.curComboCount);
+			Assert.Equal(11, Find("Map").GetComponentsInChildren<UISprite>().Count(s => s.spriteName == "comboLine"));
+			Assert.Equal("1000", Find("JLimitLabel").GetComponent<UILabel>().text);
+
 			OpenEditor();
 			Cmd("click MakeMapSelect/Easy");
 			Cmd("click TestBtn");
@@ -113,6 +125,17 @@ namespace Tests
 			Cmd("click TestBtn");
 			Assert.Equal("Mapname is empty", Alert());
 			Assert.Equal("Make", Application.loadedLevelName);
+
+			// A blank map of a smaller size has no exit until one is placed.
+			Login("seed-mango");
+			OpenEditor(3);
+			Cmd("click MakeMapSelect/Normal");
+			Choose("Tiles", "endPoint");
+			TapTile(20, 20);
+			Cmd("select LevelPopList Easy");
+			Cmd("type StageNum Blank");
+			Cmd("click TestBtn");
+			Assert.Equal("Endpoint is not set", Alert());
 		}
 
 		[Fact]
@@ -201,6 +224,21 @@ namespace Tests
 			}
 			Assert.Equal(maze.Count(c => c == '0'), seen.Count(s => s));
 			Assert.Contains('a', maze);
+
+			// Wider than high: a corner between four cells is a wall where a wall of its cell, or
+			// both walls of the cells beside it, meet.
+			Random.seed = 1;
+			for (int n = 0; n < 5; n++) {
+				string wide = mm.GetComponent<MakeRandomMap>().MakeMap(10, 4);
+				Assert.Equal(19 * 7, wide.Length);
+				for (int x = 0; x < 9; x++) {
+					for (int y = 0; y < 3; y++) {
+						bool wall = wide[2 * x * 7 + 2 * y + 1] == 'a' || wide[(2 * x + 1) * 7 + 2 * y] == 'a'
+							|| wide[(2 * x + 1) * 7 + 2 * y + 2] == 'a' && wide[(2 * x + 2) * 7 + 2 * y + 1] == 'a';
+						Assert.Equal(wall ? 'a' : '0', wide[(2 * x + 1) * 7 + 2 * y + 1]);
+					}
+				}
+			}
 
 			Cmd("click MakeMapSelect/Easy");
 			Cmd("click RandomBtn");

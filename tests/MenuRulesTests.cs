@@ -104,6 +104,25 @@ namespace Tests
 			Assert.Equal("Main", Application.loadedLevelName);
 			Assert.Equal("Mango Three", GameData.MapSlotList[2]["mapName"]);
 			Assert.Equal(3, GameData.myMapCnt);
+
+			// A new map in the second slot, then a new name for it, past the empty first slot.
+			Login();
+			mgr.mapSeq = -1;
+			mgr.mapSlotNum = "2";
+			Play(map, Manager.GameMode.MAKE);
+			mgr.mapName = "First";
+			Commands.Drag(30, 0, 1);
+			Cmd("click EndGame/TestClear/Buttons/UploadButton");
+			Assert.Equal("First", GameData.MapSlotList[1]["mapName"]);
+			mgr.mapSeq = int.Parse(GameData.MapSlotList[1]["mapSeq"].ToString());
+			mgr.editMapStr = map;
+			mgr.editMapName = "First";
+			Play(map, Manager.GameMode.MAKE);
+			mgr.mapName = "Second";
+			Commands.Drag(30, 0, 1);
+			Cmd("click EndGame/TestClear/Buttons/UploadButton");
+			Assert.Equal("Main", Application.loadedLevelName);
+			Assert.Equal("Second", GameData.MapSlotList[1]["mapName"]);
 		}
 
 		[Fact]
@@ -132,6 +151,13 @@ namespace Tests
 			mgr.MapRankList("2");
 			Cmd("wait 0.1");
 			Assert.Equal("1", Find("MyRankLabel").GetComponent<UILabel>().text);
+
+			// A fail with time left is recorded once.
+			GameManager gm = Play(map, Manager.GameMode.USERMAP);
+			log.Clear();
+			gm.FailGame();
+			Cmd("wait 1");
+			Assert.Single(log, line => line.EndsWith("/userMapRecord"));
 		}
 
 		[Fact]
