@@ -40,9 +40,6 @@ public class FootPrint : MonoBehaviour
 		{
 				Vector3 tmpPos = Vector3.zero;
 
-				int mapWidth = player.gameMgr.mapWidth;
-				int mapHeight = player.gameMgr.mapHeight;
-
 				// Snaps to the 32-unit grid: (70, -50) becomes (2.19, -1.56), rounds to (2, -2),
 				// giving (64, -64).
 				tmpPos = player.transform.localPosition / 32;

@@ -1607,7 +1607,6 @@ public class GameManager : MonoBehaviour {
 		
 		
 		int index = 0;
-		int trapCount = 0;
 		
 		for (int i = 0 ; i < ar.Length; i ++) {
 			
@@ -1622,7 +1621,6 @@ public class GameManager : MonoBehaviour {
 				// 20, which is x 1, y 1.
 				x = (index-1)/mapHeight;
 				y = (index-1)%mapHeight;
-				trapCount++;
 				tmpPos.x = x*width;
 				tmpPos.y = y*width;
 
@@ -2620,8 +2618,6 @@ public class GameManager : MonoBehaviour {
 			for(int i = 0; i < strList.Count; i++){
 				if(!strList[i].Equals(string.Empty)){		
 					string [] tmpStrArr = strList[i].Split(new char[] {'/'});
-					Hashtable tmpTable = new Hashtable();
-					
 					if(tmpStrArr.Length == 5){
 						mgr.mapSlotNum = tmpStrArr[0];
 						mgr.mapSeq = int.Parse(tmpStrArr[1]);
@@ -2721,7 +2717,6 @@ public class GameManager : MonoBehaviour {
 				for(int i = 0; i < mapSlotList.Count; i++){
 					Hashtable tmpTable = mapSlotList[i];
 					string mapSeqStr = tmpTable["mapSeq"].ToString();
-					string mapNameStr = tmpTable["mapName"].ToString();
 					if(mapSeqStr.Equals(mapSeq.ToString())){
 						GameData.MapSlotList[i]["mapName"] = rst;
 						break;

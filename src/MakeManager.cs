@@ -732,8 +732,6 @@ public class MakeManager : MonoBehaviour {
 			}
 		} else {
 			// 맵 생성하기
-			int curTrap = 0;
-
 			char[] charArr = customStr.ToCharArray();
 			
 			char c;
@@ -757,7 +755,6 @@ public class MakeManager : MonoBehaviour {
 					// that cell, so id-1 points back at the cell it belongs to.
 					x = (id-1) / mapHeight;
 					y = (id-1) % mapHeight;
-					curTrap++;
 					tmpPos.x = x * width;
 					tmpPos.y = y * width;
 					// 트랩 타일 만들기
@@ -1429,8 +1426,6 @@ public class MakeManager : MonoBehaviour {
 			tmpSb.Append (SizeToLevel(mapWidth));
 			tmpSb.Append ("/");
 
-			bool isEndPoint = false;
-			
 			// 맵 만들기
 			for (int j = 0; j < mapWidth; j++) {
 				for (int k = 0; k < mapHeight; k++) {
@@ -1462,13 +1457,7 @@ public class MakeManager : MonoBehaviour {
 	public void ShowRandomMap(int mapWidthp, int mapHeightp, string randomMapStr) {
 		UISprite sprite = null;
 		
-		string str = randomMapStr;
-		
-		//idx에 벽 타일 개수만큼 카운트
-		int idx = 0;
-		
-		
-		char[] charArr = str.ToCharArray ();
+		char[] charArr = randomMapStr.ToCharArray ();
 		Debug.Log (charArr.Length);
 		
 		// 반씩 줄인 것을 다시 2배만큼 가로세로로 늘려짐.					
@@ -1551,7 +1540,6 @@ public class MakeManager : MonoBehaviour {
 	void LoadMap() {
 		List<string> ret = fileMgr.ReadStringFromFile ("mapInfo.dat");
 		string str = string.Empty;
-		UISprite sprite = null;
 		
 		// 전체 문자열 가져오기
 		if (ret != null) {

@@ -22,7 +22,6 @@ public partial class MazeRandomMake : MonoBehaviour {
 	CellState[,] _cells;
 	public void RandomMap ()
 	{
-		MakeManager mm = GetComponent<MakeManager>();
 		Maze (20, 20);
 		Display();
 		MapStrCalc();

@@ -80,10 +80,8 @@ public class PathFind : MonoBehaviour {
         }
 
         //열린, 닫힌 리스트
-        List<PathNode> open = null;
-        List<PathNode> close = null;
-        open = new List<PathNode>();
-        close = new List<PathNode>();
+        List<PathNode> open = new List<PathNode>();
+        List<PathNode> close = new List<PathNode>();
 
         List<Vector2> path = new List<Vector2>();
 
@@ -101,11 +99,8 @@ public class PathFind : MonoBehaviour {
 
         List<PathNode> pList = new List<PathNode>();
 
-        int Max = 0;
         while (true)
         {
-            Max++;
-
             if (open.Count == 0)
                 break;
 
@@ -150,11 +145,6 @@ public class PathFind : MonoBehaviour {
             if (pDepth > 50)
                 break;
         }
-
-        open = null;
-        close = null;
-        open = new List<PathNode>();
-        close = new List<PathNode>();
 
         return null;
     }

@@ -540,9 +540,6 @@ public class Slow : Trap
     {
         Vector3 result = Vector3.zero;
 
-        int mapWidth = player.gameMgr.mapWidth;
-        int mapHeight = player.gameMgr.mapHeight;
-
         result = player.transform.localPosition / 32f;
         result.x = Mathf.RoundToInt(result.x) * 32;
         result.y = Mathf.RoundToInt(result.y) * 32;

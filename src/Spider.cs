@@ -31,8 +31,6 @@ public class Spider : Trap
                     {
                         comboTrapResult = SetCombo();
 
-                        Player player = coll.GetComponent<Player>();
-
                         switch (comboTrapResult)
                         {
                             case TrapType.FISH:

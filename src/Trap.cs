@@ -47,9 +47,6 @@ public class Trap : MonoBehaviour
 		/// </summary>
 		public TrapType SetCombo ()
 		{
-				List<GameObject> tmpList = new List<GameObject> ();
-				List<GameObject> ableTrap = new List<GameObject> ();
-
 				GameObject upDownTrap = null;
 
 				Vector3 gapPos = transform.localPosition - gameMgr.player.transform.localPosition;
