@@ -1728,8 +1728,8 @@ public class GameManager : MonoBehaviour {
 					// Outline characters sit below '0' and are shifted up by 15. mapInfo stores
 					// the shifted value, so later wall and road checks see that value, not the raw
 					// character.
-					tmpSprite.spriteName = TypeToName((char)((int)inputChar+15));
-					mapInfo[x, y] = (char)((int)inputChar+15);
+					tmpSprite.spriteName = TypeToName((char)(inputChar+15));
+					mapInfo[x, y] = (char)(inputChar+15);
 					
 				}else{
 					tmpSprite.spriteName = TypeToName(inputChar);
@@ -2281,7 +2281,7 @@ public class GameManager : MonoBehaviour {
 		Camera.main.audio.volume = 0.2f;
 		
 		if(mgr.gameMode.Equals(Manager.GameMode.USERMAP)){
-			mgr.UserMapRecord(mgr.mapSeq.ToString(), ((float) LimitTime - calcTime), "N");
+			mgr.UserMapRecord(mgr.mapSeq.ToString(), LimitTime - calcTime, "N");
 		}else{
 			failSnd.Play();
 		}
@@ -2506,7 +2506,7 @@ public class GameManager : MonoBehaviour {
 				break;
 			}
 
-			mgr.MapUpload(mgr.mapName, mapLevel, mgr.mapStr, mgr.mapSlotNum, "-1", ((float)LimitTime - calcTime));
+			mgr.MapUpload(mgr.mapName, mapLevel, mgr.mapStr, mgr.mapSlotNum, "-1", LimitTime - calcTime);
 		}else{
 			//이어 만들기
 			if(GameData.MapSlotList.Count > 0 && !mgr.editMapStr.Equals(mgr.mapStr)){
@@ -2651,7 +2651,7 @@ public class GameManager : MonoBehaviour {
 			mapLevel = "4";
 			break;
 		}
-		mgr.MapUpload(mgr.mapName, mapLevel, mgr.mapStr, mgr.mapSlotNum, mgr.mapSeq.ToString(), ((float)LimitTime - calcTime));
+		mgr.MapUpload(mgr.mapName, mapLevel, mgr.mapStr, mgr.mapSlotNum, mgr.mapSeq.ToString(), LimitTime - calcTime);
 	}
 	
 	
@@ -2861,7 +2861,7 @@ public class GameManager : MonoBehaviour {
 		if(isSingle){
 			clearTr.Find("stars").gameObject.SetActive(true);
 			
-			int starCount = MazeUtil.CalcStarCount(mgr.mapSizeLevel, ((float)mgr.clearTime));
+			int starCount = MazeUtil.CalcStarCount(mgr.mapSizeLevel, mgr.clearTime);
 			StartCoroutine(StarAni(starCount));
 		}
 		clearTr.Find("clearTime").Find("clearTimeLabel").GetComponent<UILabel>().text = mgr.clearTimeStr;

@@ -121,11 +121,11 @@ public partial class MazeRandomMake : MonoBehaviour {
 		System.Text.StringBuilder sb = new System.Text.StringBuilder();
 		for (int x = 0; x < _width; x++) {
 			for (int y = 0; y < _height; y++) {
-				Debug.Log(x + "," + y + ":" + (CellState)this[x,y]);
+				Debug.Log(x + "," + y + ":" + this[x,y]);
 				
 				// Any cell with the Visited bit compares at 128 or more, whatever its walls, and
 				// counts as road ('0'); the rest count as brick ('a').
-				if((CellState)this[x,y] >= CellState.Visited){
+				if(this[x,y] >= CellState.Visited){
 					sb.Append("0");
 				}
 				else{
