@@ -2682,9 +2682,8 @@ public class GameManager : MonoBehaviour {
 				}
 				
 				GameData.totalMyMapCnt++;
-				int totalMyMapCnt = GameData.totalMyMapCnt;
 				
-				mgr.TotalAchievementCheck("MapMake", totalMyMapCnt.ToString());
+				mgr.TotalAchievementCheck("MapMake", GameData.totalMyMapCnt.ToString());
 				
 				GameData.myMapCnt++;
 				GoMain();
@@ -2708,12 +2707,10 @@ public class GameManager : MonoBehaviour {
 			Dictionary<string, object> json = Json.Deserialize(result) as Dictionary<string, object>;
 			string rst = (string)json["rst"];
 			
-			List<Hashtable> mapSlotList = new List<Hashtable>();
-			
 			int mapSeq = 0;
 			if(!rst.Equals(string.Empty)){
 				mapSeq = int.Parse((string)json["seq"]);
-				mapSlotList = GameData.MapSlotList;
+				List<Hashtable> mapSlotList = GameData.MapSlotList;
 				for(int i = 0; i < mapSlotList.Count; i++){
 					Hashtable tmpTable = mapSlotList[i];
 					string mapSeqStr = tmpTable["mapSeq"].ToString();
@@ -2754,8 +2751,7 @@ public class GameManager : MonoBehaviour {
 				if(isClear){
 					StartCoroutine(ShowClear(isNewRecord, false));
 					GameData.mapClearCnt++;
-					int mapClearCnt = GameData.mapClearCnt;
-					mgr.TotalAchievementCheck("CustomMapClear", mapClearCnt.ToString());
+					mgr.TotalAchievementCheck("CustomMapClear", GameData.mapClearCnt.ToString());
 				}
 			}else{
 				failSnd.Play();
@@ -2786,7 +2782,6 @@ public class GameManager : MonoBehaviour {
 				reward = (int)(long)json["reward"];
 				mgr.rewardJoule = reward;
 				for(int i = 0; i < GameData.SingleRecordList.Count; i++){
-					tmpTable = new Hashtable();
 					tmpTable = GameData.SingleRecordList[i];
 					string stageNum = (string)tmpTable["stageNum"];
 					//싱글 모드 신기록
