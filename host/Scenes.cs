@@ -114,9 +114,9 @@ namespace Host
 			Button("GoMainButton", pauseMake, gm, "GoMain", 0, -200);
 
 			foreach (string name in new[] { "StartGame", "RestartGame" }) {
-				GameObject count = Obj(name, ui);
-				Sprite("startCount", count, "game_Start_Number_3");
-				Sprite("gameStart", count, "game_Start");
+				GameObject countdown = Obj(name, ui);
+				Sprite("startCount", countdown, "game_Start_Number_3");
+				Sprite("gameStart", countdown, "game_Start");
 			}
 
 			GameObject bottom = Obj("bottomBack", ui, 0, -900);

@@ -2774,7 +2774,7 @@ public class GameManager : MonoBehaviour {
 			
 			Hashtable tmpTable;
 			string recordTime;
-			bool isNewRecord = true;
+			bool isFirstRecord = true;
 			
 			if(rst.Equals("Y")){
 				int listCnt = GameData.SingleRecordList.Count;
@@ -2786,7 +2786,7 @@ public class GameManager : MonoBehaviour {
 					string stageNum = (string)tmpTable["stageNum"];
 					//싱글 모드 신기록
 					if(mgr.stageNum.Equals(stageNum)){
-						isNewRecord = false;
+						isFirstRecord = false;
 						
 						if(float.Parse((string)tmpTable["recordTime"]) >= mgr.clearTime){
 							recordTime = string.Format("{0:0.000}", mgr.clearTime );
@@ -2796,7 +2796,7 @@ public class GameManager : MonoBehaviour {
 					}
 				}
 				
-				if(isNewRecord){
+				if(isFirstRecord){
 					//첫 기록
 					recordTime = string.Format("{0:0.000}",mgr.clearTime );
 					tmpTable = new Hashtable();

@@ -929,10 +929,10 @@ public class MakeManager : MonoBehaviour {
 				// 줌을 당기면 스케일의 값 * (줌의 변화량)이 커지도록 발생
 				// 전체 맵의 크기가 1024가 되면 ( i.e. mapScale 값이 1이 되면), 전체가 보이므로 확대/축소 연산을 하지 않도록 추가연산 가능.
 				
-				float resultScale = (curGap - prevGap);
+				float gapDelta = (curGap - prevGap);
 				// Pinch spread changes scale in proportion to the finger gap change, adjusted for
 				// screen width; upper bound is 10.
-				tmpScale = mapScale.localScale + Vector3.one * resultScale * 0.01f * 1080f / Screen.width;
+				tmpScale = mapScale.localScale + Vector3.one * gapDelta * 0.01f * 1080f / Screen.width;
 				
 				 tmpScale.x = Mathf.Clamp(tmpScale.x, widthRatio, 10);
 				 tmpScale.y = Mathf.Clamp(tmpScale.y, heightRatio, 10);
@@ -1026,7 +1026,7 @@ public class MakeManager : MonoBehaviour {
 		// 수평으로
 		int moveMapXAmount = mapWidth/moveMapAmount;
 		
-		float movePosY = (32 * moveMapAmount * 1024f) / (32f * zoomMapAmount);
+		float moveStep = (32 * moveMapAmount * 1024f) / (32f * zoomMapAmount);
 		
 		if (isZoom) {
 			
@@ -1036,25 +1036,25 @@ public class MakeManager : MonoBehaviour {
 			if (curName.Equals("up")) {
 				if (moveMapY < moveMapYAmount) {
 					moveMapY++;
-					destPos.y -= movePosY;
+					destPos.y -= moveStep;
 				}
 				// 현재-1 > 0 -> 한칸 이동 -> 이동하면 -1 아니면 멈춤 
 			} else if (curName.Equals("down")) {
 				if (moveMapY > 0) {
 					moveMapY--; 
-					destPos.y += movePosY;
+					destPos.y += moveStep;
 				}
 				// 0 < 현재-1 -> 한칸 이동 -> 이동하면 -1 아니면 멈춤 
 			} else if (curName.Equals("left")) {
 				if (moveMapX  > 0) {
 					moveMapX--; 
-					destPos.x += movePosY;
+					destPos.x += moveStep;
 				}
 				// 현재+1 <= X이동범위 -> 한칸 이동 -> 이동하면 +1 아니면 멈춤 
 			} else if (curName.Equals("right")) {
 				if (moveMapX < moveMapXAmount) {
 					moveMapX++; 
-					destPos.x -= movePosY;
+					destPos.x -= moveStep;
 				}
 			}
 			

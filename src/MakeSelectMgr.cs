@@ -153,19 +153,19 @@ public class MakeSelectMgr : MonoBehaviour {
     /// fields.
     /// </summary>
     void SetRecentSaveBtn() {
-        bool isCheck = false;
+        bool hasSavedMap = false;
         List<string> saveData = fileMgr.ReadStringFromFile("makeMapInfo.dat");
         if(saveData != null) {
             for(int i = 0; i < saveData.Count; i ++) {                              // 파일 한줄씩 가져옴
                 if(!saveData[i].Equals(string.Empty)) {                             // 비었는지 체크
                     string[] info = saveData[i].Split('/');                         // 한줄을 정보단위로 배열에 담음
                     if(info.Length == 5) {
-                        isCheck = true;
+                        hasSavedMap = true;
                     }
                 }
             }
         }
-        if (isCheck) {
+        if (hasSavedMap) {
             recentSaveBtn.SetActive(true);
         }
         else {
@@ -178,7 +178,7 @@ public class MakeSelectMgr : MonoBehaviour {
     /// than five parts and is skipped.
     /// </summary>
     void OpenRecentSaveBtn() {
-        bool isTrue = false;
+        bool hasSavedMap = false;
         List<string> saveData = fileMgr.ReadStringFromFile("makeMapInfo.dat");
         if(saveData != null) {
             for(int i = 0; i < saveData.Count; i ++) {                              // 파일 한줄씩 가져옴
@@ -186,7 +186,7 @@ public class MakeSelectMgr : MonoBehaviour {
                     string[] info = saveData[i].Split('/');                         // 한줄을 정보단위로 배열에 담음
                     if(info.Length == 5) {
                         // 저장된 정보를 매니저에 설정
-                        isTrue = true;
+                        hasSavedMap = true;
                         mgr.mapSlotNum = info[0];
                         mgr.mapSeq = int.Parse(info[1]);
                         mgr.mapName = info[2];
@@ -196,7 +196,7 @@ public class MakeSelectMgr : MonoBehaviour {
                 }
             }
         }
-        if(isTrue) { // 파일에 저장된 정보가 있는지 체크
+        if(hasSavedMap) { // 파일에 저장된 정보가 있는지 체크
             mgr.gameMode = Manager.GameMode.MAKE;
             mgr.sceneStack.Push(Application.loadedLevelName);
             Application.LoadLevel("Make");
@@ -276,10 +276,10 @@ public class MakeSelectMgr : MonoBehaviour {
             
             // 맵정보(플레이 수, 클리어 수, 등급, 만든 날짜, 토탈 조울)
             if(!data["info"].Equals(string.Empty) ) {
-                IList rankArray = (IList)data["info"];
+                IList infoList = (IList)data["info"];
 
                 // When "info" has several entries, the labels keep the values of the last one.
-                foreach(IDictionary item in rankArray) {
+                foreach(IDictionary item in infoList) {
                     // 만든 날짜 변경
                     DateTime t = Convert.ToDateTime((string)item["make_date"]);
                     string tmpDate = string.Format("{0:yyyy-MM-dd HH:mm:ss}", t);
@@ -323,8 +323,8 @@ public class MakeSelectMgr : MonoBehaviour {
             }
             // 랭킹 기록
             if(!data["all"].Equals(string.Empty) ) {
-                IList myRank = (IList)data["all"]; 
-                foreach(IDictionary item in myRank) {
+                IList rankList = (IList)data["all"]; 
+                foreach(IDictionary item in rankList) {
                     string tmpTime = string.Format("{0:0.000s}", ((int.Parse((string)item["time"]) * 0.001)));
                     
                     // 프리펩을 붙이는데 라벨 순으로 채우기

@@ -17,7 +17,7 @@ public class SingleManager : MonoBehaviour
 		Manager mgr;
 	
 		List<string> singleData;		//싱글스테이지 맵 데이터
-		GameObject singleMap;
+		GameObject singleGroup;
 		Transform stagePanel;
 		int firstY = 850;				//최초의 Y값
 		int touchCount;
@@ -36,7 +36,7 @@ public class SingleManager : MonoBehaviour
 				btn = Resources.Load ("Prefabs/SingleSelButton") as GameObject;
 				singleList = GameObject.Find ("SingleList").transform;
 				stagePanel = GameObject.Find ("stagePanel").transform;
-				singleMap = Resources.Load ("Prefabs/singleGroup") as GameObject;
+				singleGroup = Resources.Load ("Prefabs/singleGroup") as GameObject;
 
 				// StartCoroutine runs the first loop pass at once, before SetSingleList has set
 				// groupCount and remain.
@@ -99,7 +99,7 @@ public class SingleManager : MonoBehaviour
 
 				List<GameObject> groupGo = new List<GameObject> ();
 				for (int i = 0; i < groupCount; i++) {
-						GameObject tmpGroup = Instantiate (singleMap) as GameObject;
+						GameObject tmpGroup = Instantiate (singleGroup) as GameObject;
 
 						tmpGroup.transform.parent = stagePanel;
 

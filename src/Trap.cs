@@ -47,7 +47,7 @@ public class Trap : MonoBehaviour
 		/// </summary>
 		public TrapType SetCombo ()
 		{
-				GameObject upDownTrap = null;
+				GameObject foundTrap = null;
 
 				Vector3 gapPos = transform.localPosition - gameMgr.player.transform.localPosition;
 
@@ -83,7 +83,7 @@ public class Trap : MonoBehaviour
 										// The first trap found ends the ray even when it is used
 										// and not chosen.
 										if (!gameMgr.trapObjs [tmpX, tmpY].GetComponent<Trap> ().isUsed) {
-												upDownTrap = gameMgr.trapObjs [tmpX, tmpY];
+												foundTrap = gameMgr.trapObjs [tmpX, tmpY];
 										}
 										break;
 								}
@@ -93,7 +93,7 @@ public class Trap : MonoBehaviour
 				int firstX = addX;
 				int firstY = addY;
 
-				if (upDownTrap == null) {
+				if (foundTrap == null) {
 						addX = Mathf.Abs (addX);
 						addY = Mathf.Abs (addY);
 						bool plusCheck = true;	
@@ -112,7 +112,7 @@ public class Trap : MonoBehaviour
 												} else {
 														if (gameMgr.trapObjs [tmpX, tmpY] != null) {
 																if (!gameMgr.trapObjs [tmpX, tmpY].GetComponent<Trap> ().isUsed) {
-																		upDownTrap = gameMgr.trapObjs [tmpX, tmpY];
+																		foundTrap = gameMgr.trapObjs [tmpX, tmpY];
 																}
 																break;
 														}
@@ -130,7 +130,7 @@ public class Trap : MonoBehaviour
 												} else {
 														if (gameMgr.trapObjs [tmpX, tmpY] != null) {
 																if (!gameMgr.trapObjs [tmpX, tmpY].GetComponent<Trap> ().isUsed) {
-																		upDownTrap = gameMgr.trapObjs [tmpX, tmpY];
+																		foundTrap = gameMgr.trapObjs [tmpX, tmpY];
 																}
 																break;
 														}
@@ -140,7 +140,7 @@ public class Trap : MonoBehaviour
 						}
 				}
 
-				if (upDownTrap == null) {
+				if (foundTrap == null) {
 						// The first pass's offsets, so this pass scans toward the player.
 						addX = firstX;
 						addY = firstY;
@@ -156,7 +156,7 @@ public class Trap : MonoBehaviour
 
 										if (gameMgr.trapObjs [tmpX, tmpY] != null) {
 												if (!gameMgr.trapObjs [tmpX, tmpY].GetComponent<Trap> ().isUsed) {
-														upDownTrap = gameMgr.trapObjs [tmpX, tmpY];
+														foundTrap = gameMgr.trapObjs [tmpX, tmpY];
 												}
 												break;
 										}
@@ -164,8 +164,8 @@ public class Trap : MonoBehaviour
 						}
 				}
 
-				if (upDownTrap != null) {
-						nextComboTrap = upDownTrap.GetComponent<Trap> ();
+				if (foundTrap != null) {
+						nextComboTrap = foundTrap.GetComponent<Trap> ();
 						nextComboTrap.prevComboTrap = this;
 						nextComboTrap.prevComboTrapType = trapType;
 

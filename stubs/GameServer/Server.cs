@@ -692,13 +692,13 @@ namespace GameServer
 					}
 					players[p.Uid] = p;
 					int slot = 0;
-					foreach (JsonElement me in pe.GetProperty("maps").EnumerateArray()) {
-						MapData m = AddMap(p, me.GetProperty("name").GetString(), me.GetProperty("level").GetInt32(),
-							me.GetProperty("map").GetString(),
-							DateTime.ParseExact(me.GetProperty("makeDate").GetString(), "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture));
-						m.PlayCnt = me.GetProperty("playCnt").GetInt32();
-						m.ClearCnt = me.GetProperty("clearCnt").GetInt32();
-						foreach (JsonProperty rec in me.GetProperty("records").EnumerateObject()) {
+					foreach (JsonElement mapElement in pe.GetProperty("maps").EnumerateArray()) {
+						MapData m = AddMap(p, mapElement.GetProperty("name").GetString(), mapElement.GetProperty("level").GetInt32(),
+							mapElement.GetProperty("map").GetString(),
+							DateTime.ParseExact(mapElement.GetProperty("makeDate").GetString(), "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture));
+						m.PlayCnt = mapElement.GetProperty("playCnt").GetInt32();
+						m.ClearCnt = mapElement.GetProperty("clearCnt").GetInt32();
+						foreach (JsonProperty rec in mapElement.GetProperty("records").EnumerateObject()) {
 							m.Records[rec.Name] = rec.Value.GetInt32();
 						}
 						p.Slots[++slot] = m.Seq;

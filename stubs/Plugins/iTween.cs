@@ -44,7 +44,7 @@ public class iTween : MonoBehaviour
 
 	public static void MoveTo(GameObject target, Hashtable args)
 	{
-		Dictionary<string, object> a = Clean(args);
+		Dictionary<string, object> a = CaseInsensitive(args);
 		bool local = a.ContainsKey("islocal") && (bool)a["islocal"];
 		Vector3 start = local ? target.transform.localPosition : target.transform.position;
 		Launch(target, Kind.Move, local, start, (Vector3)a["position"], a);
@@ -57,14 +57,14 @@ public class iTween : MonoBehaviour
 
 	public static void ScaleTo(GameObject target, Hashtable args)
 	{
-		Dictionary<string, object> a = Clean(args);
+		Dictionary<string, object> a = CaseInsensitive(args);
 		Launch(target, Kind.Scale, true, target.transform.localScale, (Vector3)a["scale"], a);
 	}
 
 	/// <summary>Rotates by z full turns (360 degrees each) around the local z axis.</summary>
 	public static void RotateBy(GameObject target, Hashtable args)
 	{
-		Dictionary<string, object> a = Clean(args);
+		Dictionary<string, object> a = CaseInsensitive(args);
 		Vector3 start = target.transform.localEulerAngles;
 		Launch(target, Kind.Rotate, true, start, start + new Vector3(0, 0, ToFloat(a["z"]) * 360f), a);
 	}
@@ -163,8 +163,8 @@ public class iTween : MonoBehaviour
 		return 7.5625f * t * t + 0.984375f;
 	}
 
-	/// <summary>Copies the arguments with lower-case keys, so "easeType" and "easetype" are the same.</summary>
-	static Dictionary<string, object> Clean(Hashtable args)
+	/// <summary>Copies the arguments into a dictionary that matches keys in any case, so "easeType" and "easetype" are the same.</summary>
+	static Dictionary<string, object> CaseInsensitive(Hashtable args)
 	{
 		Dictionary<string, object> a = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 		if (args != null)
