@@ -235,7 +235,7 @@ public class CustomManager : MonoBehaviour
 	private void SetTabButtonState(string buttonName, bool enabled)
 	{
 		Transform tabButton = mapButtonsObj.transform.Find("TabButtonGroup").Find(buttonName);
-		Color color = enabled ? new Color(1f, 1f, 1f) : new Color(0.5f, 0.5f, 0.5f);
+		Color color = enabled ? Color.white : Color.gray;
 		tabButton.GetComponent<BoxCollider>().enabled = enabled;
 		tabButton.Find("Label").GetComponent<UILabel>().color = color;
 		tabButton.Find("Background").GetComponent<UISprite>().color = color;

@@ -12,7 +12,7 @@ namespace UnityEngine
         internal static double timeD, levelD;
         static float scale = 1f;
 
-        public static float deltaTime { get; private set; } = 1f / 60f;
+        public static float deltaTime { get; private set; } = EngineLoop.FrameTime;
         public static float smoothDeltaTime => deltaTime;
         public static float time => (float)timeD;
         public static float timeSinceLevelLoad => (float)levelD;
