@@ -212,7 +212,7 @@ public class GameManager : MonoBehaviour {
 	RaycastHit pathHit;
 	
 	/// <summary>
-	/// Unused in the shown code.
+	/// Never read.
 	/// </summary>
 	int audioNum = 1;
 	

@@ -551,7 +551,7 @@ public class Slow : Trap
 
 
     /// <summary>
-    /// The tests compare exact floats. A zero or diagonal direction leaves a rotation of 0.
+    /// Exact float checks: a zero or diagonal direction leaves a rotation of 0.
     /// </summary>
     Vector3 FootPrintRot(Player player)
     {

@@ -95,7 +95,7 @@ namespace Tests
 		}
 	}
 
-	/// <summary>A 19 x 19 map string (PLAN.md's format), metal walls unless set.</summary>
+	/// <summary>A 19 x 19 map string (column-major, as LoadMap reads it), metal walls unless set.</summary>
 	public class MapText
 	{
 		readonly string[,] cells = new string[19, 19];

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>The rules the play jobs rest on: the map string, the bomb, traps and combos, paths, records.</summary>
+	/// <summary>The rules that play rests on: the map string, the bomb, traps and combos, paths, records.</summary>
 	public class PlayRulesTests : GameTest
 	{
 		[Fact]

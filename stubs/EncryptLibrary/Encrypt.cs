@@ -1,5 +1,5 @@
-// Stand-in for the game's encryption library (EncryptLibrary.dll), which did not come with the
-// scripts. NetworkManager encrypts each request with EncryptText; the server stand-in
+// Stand-in for the game's encryption library (EncryptLibrary.dll), which is not part of this
+// repository. NetworkManager encrypts each request with EncryptText; the server stand-in
 // (stubs/GameServer) reads it back with DecryptText. Real AES-256-CBC with a fixed key and IV
 // written below, UTF-8 text in, Base64 text out.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the game's server, which did not come with the scripts. A plain HTTP server
+// Stand-in for the game's server, which is not part of this repository. A plain HTTP server
 // (HttpListener) on 127.0.0.1: each request is a POST whose form field "c" holds the request
 // dictionary as JSON, encrypted with EncryptLibrary (see src/NetworkManager.cs). The state is kept
 // in memory, seeded from one small data file (seed.json), and each reply is computed from the

@@ -5,8 +5,8 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>One short test a job, each from its start as the program runs it.</summary>
-	public class JobTests : GameTest
+	/// <summary>One short test for each feature, each from its start as the program runs it.</summary>
+	public class FeatureTests : GameTest
 	{
 		static string Icon(int stage)
 		{
