@@ -78,15 +78,11 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Triggers only, no state machine: a trigger stays set until ResetTrigger, so tests can read
-    /// it with IsTriggerSet or Triggers.
+    /// Triggers only, no state machine: a trigger stays set until ResetTrigger.
     /// </summary>
     public class Animator : Behaviour
     {
         readonly HashSet<string> triggers = new HashSet<string>();
-
-        public IReadOnlyCollection<string> Triggers => triggers;
-        public bool IsTriggerSet(string name) => triggers.Contains(name);
 
         public void SetTrigger(string name) => triggers.Add(name);
         public void ResetTrigger(string name) => triggers.Remove(name);
