@@ -163,7 +163,7 @@ public class iTween : MonoBehaviour
 		return 7.5625f * t * t + 0.984375f;
 	}
 
-	/// <summary>Copies the arguments into a dictionary that matches keys in any case, so "easeType" and "easetype" are the same.</summary>
+	/// <summary>Copies the arguments with keys that match in any case: "easeType" is "easetype".</summary>
 	static Dictionary<string, object> CaseInsensitive(Hashtable args)
 	{
 		Dictionary<string, object> a = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
